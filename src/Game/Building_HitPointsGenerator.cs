@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+namespace Game
+{
+    /// <summary>
+    /// Adds base hit points and their regeneration through the shared modifiers.
+    /// </summary>
+    class Building_HitPointsGenerator : Building
+    {
+        protected override void _onInit() {
+            var buildingData = getData<GameData.Building_HitPointsGenerator>();
+            var gameData = getUpgradedData();
+
+            var mod = GameWorld.S.modifiers;
+            mod.baseHpAdd = gameData.hp;
+            mod.baseHpRestoreSpeed = buildingData.restoreSpeed_time;
+            mod.baseHpRestoreAmount = gameData.amount;
+            mod.doBaseHpChanged(true);
+        }
+
+        protected override void _onUpdate(float dt) {
+        }
+        
+        /// <summary>
+        /// Only regeneration is stopped here; the added hit points and the change notification are
+        /// left as they are.
+        /// </summary>
+        protected override void _onBeforeKill() {
+            var mod = GameWorld.S.modifiers;
+            mod.baseHpRestoreSpeed = 0.0f;
+            mod.baseHpRestoreAmount = 0.0f;
+        }
+    }
+}
