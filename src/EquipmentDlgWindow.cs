@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Core;
-using GameManager = GameStates.GameManager;
 using GameData;
 using GameData.Upgrades;
 

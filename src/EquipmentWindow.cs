@@ -1,7 +1,6 @@
 using UnityEngine;
 using UI;
 using GameData.Upgrades;
-using GameManager = GameStates.GameManager;
 
 /// <summary>
 /// Pre-battle loadout screen with a building panel and a gun panel, filled from the menu profile.
@@ -55,7 +54,7 @@ internal class EquipmentWindow : BaseWindow
 
     private void _initItems ()
     {
-        Core.Profile prof = GameStates.GameManager.menuProfile;
+        Core.Profile prof = GameManager.menuProfile;
         int lvl_num = prof.getCurrentLevel();
         GameData.GameGlobalsData globals = GameData.Data.globals;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ttCore;
 using UI;
-using GameManager = GameStates.GameManager;
 
 /// <summary>
 /// окошко, отображаемое при проигрыше в битве.

@@ -88,7 +88,7 @@ public class GameManager : MonoBehaviour {
 				profiles.create(0);
 			profiles.select(0);
 
-			battleProfile	= new BattleProfile.DefaultBattleProfile(profiles.getCurrent());
+			battleProfile	= new Core.BattleProfile.DefaultBattleProfile(profiles.getCurrent());
 
 			Debug.LogWarning("Creating default profile");
 		}
@@ -310,10 +310,10 @@ public class GameManager : MonoBehaviour {
 	public void startBattle(bool childMode) {
 		if(!childMode) {
 			GlobalCtx.S.nextLevel = GameManager.menuProfile.getCurrentLevel();
-			battleProfile	= new BattleProfile.DefaultBattleProfile(GameManager.menuProfile);
+			battleProfile	= new Core.BattleProfile.DefaultBattleProfile(GameManager.menuProfile);
 		} else {
 			GlobalCtx.S.nextLevel = 0;
-			battleProfile	= new BattleProfile.ChildModeProfile();
+			battleProfile	= new Core.BattleProfile.ChildModeProfile();
 		}
 
 		GameManager.S.switchState (GameManager.State.LoadingGame, GameManager.State.Game);

@@ -2,7 +2,6 @@ using UnityEngine;
 using Core;
 using ttCore;
 using UI;
-using GameManager = GameStates.GameManager;
 
 internal class GameTutorialWindow : BaseWindow
 {

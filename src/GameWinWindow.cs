@@ -1,7 +1,6 @@
 using System.Text;
 using UnityEngine;
 using ttCore;
-using GameManager = GameStates.GameManager;
 
 /// <summary>
 /// окошко, отображаемое при победе в битве

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Core;
 using UI;
-using GameManager = GameStates.GameManager;
 using GameData.Upgrades;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UI;
-using GameManager = GameStates.GameManager;
 using GameData;
 
 

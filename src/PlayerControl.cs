@@ -31,7 +31,7 @@ class PlayerControl : MonoBehaviour
     {
         IBattleProfileStrategy profile = GameManager.battleProfile;
         _shield = GetComponentInChildren<TurretShield>();
-        _shield.init(Data.get<TurretShieldData>("turret_shield"));
+        _shield.init(Data.get<TurretShieldData>("turret_shield", DataType.Autodetect));
 
         ttGizmoView parent = GetComponentInChildren<ttGizmoView>();
 
@@ -63,11 +63,11 @@ class PlayerControl : MonoBehaviour
 
 
 
-            Upgrades.UpgradedData dt = profile.getUpgradedData(info.data);
+            GameData.Upgrades.UpgradedData dt = profile.getUpgradedData(info.data);
             GameObject obj = $"player/{info.data.prefabName}".createInstance();
             parent.gameObject.addChildResetPRS(obj);
             info.view = obj.GetExistingComponent<ChildTurret>();
-            info.weapon = Game.Weapon.createWeapon(info.view, info.data.weapon, dt);
+            info.weapon = Game.Weapon.createWeapon(info.view, info.data.weapon, dt, true);
 
             if (info.data.showReload)
             {
@@ -156,11 +156,11 @@ class PlayerControl : MonoBehaviour
     }
     public void targetTo(Vector3 position)
     {
-        _currentTurrent.weapon.targetTo(position);
+        _currentTurrent.weapon.targetTo(position, false);
     }
 
     public void targetToZero()
     {
-        _currentTurrent.weapon.setDir(0);
+        _currentTurrent.weapon.setDir(0, false);
     }
 }

@@ -15,7 +15,7 @@ namespace Game {
 		/// Starts below zero so the first periodic effect plays on the first update.
 		/// </summary>
 		float _fxTimer = -1;
-		renmeTec.EnvelopeAngle _angle = new renmeTec.EnvelopeAngle();
+		ttCore.EnvelopeAngle _angle = new ttCore.EnvelopeAngle();
 		bool _disableRotate;
 		bool _reloaded;
 		float _reloadTimer;

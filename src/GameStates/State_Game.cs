@@ -30,7 +30,7 @@ namespace GameStates
       if (isWin)
       {
         // Only a win advances the win counter; a loss just shows the failure window.
-        needWindow = (isFinalLevel ? WindowManager.Window.LevelCompletedFinal : WindowManager.Window.GameEnded);
+        needWindow = (isFinalLevel ? WindowManager.Window.GameFinal : WindowManager.Window.GameWin);
         GameManager.battleProfile.incrementWinCounter();
       }
       else

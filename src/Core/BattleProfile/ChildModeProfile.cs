@@ -1,6 +1,5 @@
 using GameData;
 using GameData.Upgrades;
-using Game.Weapon;
 using UnityEngine;
 
 namespace Core.BattleProfile

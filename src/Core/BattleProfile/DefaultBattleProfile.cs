@@ -2,7 +2,6 @@ using GameData;
 using GameData.Upgrades;
 using Core;
 using Core.BattleProfileStrategy;
-using Game.Weapon;
 
 namespace Core.BattleProfile
 {
