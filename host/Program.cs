@@ -1,1 +1,139 @@
-class P{static void Main(){}}
+// The host example: does Unity's part. Starts the engine stand-in on Resources/ and a data folder,
+// builds the scenes' objects, and runs the frame loop between commands read one per line.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class GameHost
+{
+    public static string ResourcesDir { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+    public static string DefaultDataDir { get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".td-game"); } }
+
+    /// Starts the engine and builds the first scene; the first frames run Init and the later states.
+    public static void Start(string dataDir)
+    {
+        Directory.CreateDirectory(dataDir);
+        EngineHost.Start(ResourcesDir, dataDir);
+        EngineHost.BuildScene = BuildScene;
+        BuildScene("first");
+    }
+
+    /// Builds, for a scene name, the objects whose scripts the code expects to find there.
+    public static void BuildScene(string scene)
+    {
+        if (scene == "first")
+        {
+            // EntryPoint first: its Awake marks the game as started before GameManager.Awake runs.
+            var entry = new GameObject("EntryPoint");
+            entry.AddComponent<EntryPoint>();
+            var camera = new GameObject("Camera");
+            camera.AddComponent<Camera>();
+            var uiRoot = new GameObject("UIRoot") { tag = "UIRoot" };
+            uiRoot.AddComponent<UIRoot>();
+            var uiCamera = new GameObject("UICamera");
+            uiCamera.transform.SetParent(uiRoot.transform);
+            uiCamera.AddComponent<Camera>();
+            uiCamera.AddComponent<UICamera>();
+            ttExtensions.createInstance("core/GameManager");
+            foreach (var root in EngineHost.Roots.ToList())
+                UnityEngine.Object.DontDestroyOnLoad(root);
+        }
+        // "mainMenu" holds nothing more; level locations are built by the level issue.
+    }
+
+    static GameObject UIRootObject { get { return GameObject.FindGameObjectWithTag("UIRoot"); } }
+
+    /// Finds an object by a path of names under the UI root; a "(Clone)" suffix is ignored and
+    /// active objects win over inactive ones.
+    public static GameObject Find(string path)
+    {
+        Transform t = UIRootObject.transform;
+        foreach (var part in path.Split('/'))
+        {
+            Transform hit = null;
+            foreach (var c in Descend(t, part))
+                if (hit == null || (!hit.gameObject.activeInHierarchy && c.gameObject.activeInHierarchy)) hit = c;
+            if (hit == null) throw new ArgumentException("No object '" + part + "' in path '" + path + "'");
+            t = hit;
+        }
+        return t.gameObject;
+    }
+
+    static IEnumerable<Transform> Descend(Transform t, string name)
+    {
+        for (int i = 0; i < t.childCount; ++i)
+        {
+            var c = t.GetChild(i);
+            if (c.name == name || c.name == name + "(Clone)") yield return c;
+        }
+        for (int i = 0; i < t.childCount; ++i)
+            foreach (var d in Descend(t.GetChild(i), name)) yield return d;
+    }
+
+    /// Runs one command; returns false when the program should stop.
+    public static bool Execute(string line, TextWriter output)
+    {
+        var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0 || a[0].StartsWith("#")) return !EngineHost.QuitRequested;
+        float F(int i) => float.Parse(a[i], System.Globalization.CultureInfo.InvariantCulture);
+        switch (a[0])
+        {
+            case "wait": EngineHost.RunSeconds(F(1)); break;
+            case "tap": UICamera.SimulateTap(Find(a[1])); EngineHost.RunFrames(1); break;
+            case "press": UICamera.SimulatePress(Find(a[1]), new Vector2(F(2), F(3))); EngineHost.RunFrames(1); break;
+            case "drag": UICamera.SimulateDrag(new Vector2(F(1), F(2))); EngineHost.RunFrames(1); break;
+            case "release": UICamera.SimulateRelease(); EngineHost.RunFrames(1); break;
+            case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineHost.RunFrames(1); break;
+            case "screen": PrintScreen(output); break;
+            case "quit": return false;
+            default: output.WriteLine("unknown command: " + line); break;
+        }
+        if (EngineHost.QuitRequested) output.WriteLine("Application.Quit");
+        return !EngineHost.QuitRequested;
+    }
+
+    /// Prints the window stack, then every active label, button and bar under the UI root.
+    public static void PrintScreen(TextWriter output)
+    {
+        var wm = GameManager.S != null ? GameManager.S.windowManager : null;
+        var stack = wm == null ? null : (IList)typeof(UI.WindowManager).GetField("_stack",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(wm);
+        output.WriteLine("windows: " + (stack == null ? "" : string.Join(" > ",
+            stack.Cast<UI.WindowManager.WindowData>().Select(d => d.name + "Window"))));
+        PrintTree(UIRootObject.transform, "", output);
+    }
+
+    static void PrintTree(Transform t, string path, TextWriter output)
+    {
+        for (int i = 0; i < t.childCount; ++i)
+        {
+            var c = t.GetChild(i);
+            if (!c.gameObject.activeSelf) continue;
+            string p = path + c.name;
+            var label = c.GetComponent<UILabel>();
+            if (label != null && label.enabled) output.WriteLine("  label  " + p + ": " + label.text);
+            var button = c.GetComponent<UIButton>();
+            if (button != null) output.WriteLine("  button " + p + (button.isEnabled ? "" : " (disabled)"));
+            var bar = c.GetComponent<UIProgressBar>();
+            if (bar != null) output.WriteLine("  bar    " + p + ": " + bar.value.ToString("0.##"));
+            PrintTree(c, p + "/", output);
+        }
+    }
+
+    public static int Main(string[] args)
+    {
+        string data = DefaultDataDir;
+        for (int i = 0; i + 1 < args.Length; ++i)
+            if (args[i] == "--data") data = args[i + 1];
+        Start(data);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+            if (!Execute(line, Console.Out)) return 0;
+        while (!EngineHost.QuitRequested) EngineHost.RunFrames(30);
+        Console.WriteLine("Application.Quit");
+        return 0;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// Marks an ability class (Ability_Defence).
+	/// </summary>
+	interface IAbility
+	{
+	}
+}

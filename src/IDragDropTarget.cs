@@ -1,0 +1,6 @@
+/// <summary>
+/// Receives a DragDropItem dropped on it.
+/// </summary>
+public interface IDragDropTarget {
+	void onDragDrop(DragDropItem item);
+}

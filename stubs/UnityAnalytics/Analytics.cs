@@ -1,0 +1,22 @@
+// Stand-in for Unity Analytics: a custom event is logged (and kept in Sent for tests) and answered Ok.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult { Ok = 0 }
+
+	public static class Analytics
+	{
+		public static readonly List<string> Sent = new List<string>();
+
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		{
+			string line = customEventName;
+			if (eventData != null)
+				foreach (KeyValuePair<string, object> p in eventData) line += " " + p.Key + "=" + p.Value;
+			Sent.Add(line);
+			Debug.Log("Analytics: " + line);
+			return AnalyticsResult.Ok;
+		}
+	}
+}
