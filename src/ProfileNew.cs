@@ -1,11 +1,24 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// Slot panel for an empty save slot: creates the profile there.
+/// Slot panel for an empty save slot: creates the profile there, then the slot shows it.
 /// </summary>
 class ProfileNew : MonoBehaviour, IProfilePanel {
+	public UILabel lbName;
+
+	SelectProfileWindow _window;
+	int _index;
+
 	public void init(SelectProfileWindow window, int index, GameObject background) {
-		throw new NotImplementedException("ProfileNew panel - issue \"Profiles\"");
+		_window = window;
+		_index = index;
+		lbName.text = LocDB.Get("#profile" + (index + 1));
+		// A panel rebuilt after the window opened missed the window's own pass.
+		BaseWindow.localizeAll(this);
+	}
+
+	public void onCreate() {
+		if (GameManager.S.profiles.create(_index) != null)
+			_window.refreshPanel(_index);
 	}
 }
