@@ -41,7 +41,8 @@ public static class GameHost
             foreach (var root in EngineHost.Roots.ToList())
                 UnityEngine.Object.DontDestroyOnLoad(root);
         }
-        // "mainMenu" holds nothing more; level locations are built by the level issue.
+        else if (scene != "mainMenu")
+            LevelScene.Build(scene);
     }
 
     static GameObject UIRootObject { get { return GameObject.FindGameObjectWithTag("UIRoot"); } }
