@@ -30,7 +30,7 @@ namespace UnityEngine
             resources = resourcesDir; data = dataDir;
             Directory.CreateDirectory(dataDir);
             Resources.cache.Clear();
-            Time.Reset(); Input.Reset(); SceneManager.Reset();
+            Time.Reset(); Input.Reset(); SceneManager.Reset(); Physics.Reset();
             quit = false;
             PlayerPrefs.Load();
         }
@@ -47,8 +47,8 @@ namespace UnityEngine
             foreach (var c in Live()) Send(c, "OnApplicationPause", paused);
         }
 
-        // One frame: Start (for those not started), FixedUpdate, Update, coroutines, LateUpdate, OnGUI, then the
-        // Destroy calls of the frame take effect and a pending scene load advances.
+        // One frame: Start (for those not started), FixedUpdate, the trigger step, Update, coroutines, LateUpdate, OnGUI,
+        // then the Destroy calls of the frame take effect and a pending scene load advances.
         static void Frame()
         {
             Time.Advance();
@@ -60,6 +60,7 @@ namespace UnityEngine
                 var live = Live();
                 foreach (var c in live) if (c.onEnabled && !c.dead && !c.started) { c.started = true; Send(c, "Start"); }
                 Pass(live, "FixedUpdate");
+                if (Time.timeScale > 0) Physics.Step(); // triggers; physics does not step while time stands still
                 Pass(live, "Update");
                 foreach (var co in coroutines.ToArray())
                     if (!co.done && (!co.owner || !co.owner.gameObject.activeInHierarchy)) co.done = true;
