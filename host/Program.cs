@@ -17,6 +17,8 @@ public static class GameHost
     {
         Directory.CreateDirectory(dataDir);
         EngineHost.Start(ResourcesDir, dataDir);
+        // A new launch: the Play Games client starts signed out.
+        GooglePlayGames.PlayGamesPlatform.Reset();
         EngineHost.BuildScene = BuildScene;
         BuildScene("first");
     }
@@ -83,7 +85,12 @@ public static class GameHost
         switch (a[0])
         {
             case "wait": EngineHost.RunSeconds(F(1)); break;
-            case "tap": UICamera.SimulateTap(Find(a[1])); EngineHost.RunFrames(1); break;
+            case "tap":
+                string path = line.Trim().Substring(4).Trim();
+                GameObject hit = null;
+                try { hit = Find(path); } catch (ArgumentException) { }
+                if (hit != null) UICamera.SimulateTap(hit); else GUI.PressButton(path); // an immediate-mode GUI button by its text
+                EngineHost.RunFrames(1); break;
             case "press": UICamera.SimulatePress(Find(a[1]), new Vector2(F(2), F(3))); EngineHost.RunFrames(1); break;
             case "drag": UICamera.SimulateDrag(new Vector2(F(1), F(2))); EngineHost.RunFrames(1); break;
             case "release": UICamera.SimulateRelease(); EngineHost.RunFrames(1); break;
@@ -131,10 +138,15 @@ public static class GameHost
             if (args[i] == "--data") data = args[i + 1];
         Start(data);
         string line;
-        while ((line = Console.ReadLine()) != null)
-            if (!Execute(line, Console.Out)) return 0;
-        while (!EngineHost.QuitRequested) EngineHost.RunFrames(30);
-        Console.WriteLine("Application.Quit");
+        bool running = true;
+        while (running && (line = Console.ReadLine()) != null)
+            running = Execute(line, Console.Out);
+        if (running)
+        {
+            while (!EngineHost.QuitRequested) EngineHost.RunFrames(30);
+            Console.WriteLine("Application.Quit");
+        }
+        EngineHost.Stop();
         return 0;
     }
 }

@@ -1,6 +1,9 @@
 /// <summary>
 /// Google Play ids by name: a const per googleId the achievement data names (GPGSManager reads them
-/// by reflection). None yet - issue "Google Play services and notifications" adds them with the data.
+/// by reflection and maps the name to the value). The console's ids are not known here, so each
+/// value is its own name.
 /// </summary>
 public static class GPGSIds {
+	public const string achievement_win_missions_1 = "achievement_win_missions_1";
+	public const string achievement_win_missions_2 = "achievement_win_missions_2";
 }

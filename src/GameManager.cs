@@ -260,7 +260,7 @@ public class GameManager : MonoBehaviour {
 		float 	sw = Screen.width / 	width;
 		float 	sh = Screen.height / 	height;
 
-		if(sw < 1.0f && height < 1.0f) {
+		if(sw < 1.0f && sh < 1.0f) {
 			return 1.0f;
 		}
 

@@ -4,13 +4,16 @@ using UI;
 using UnityEngine;
 
 /// <summary>
-/// Slot panel for a saved profile: shows its level and money, plays it, deletes it.
+/// Slot panel for a saved profile: shows its level and money, plays it, deletes it, saves it to
+/// the cloud once the slot's saved game is open and loads it back when a cloud copy exists.
 /// </summary>
 class ProfileExisting : MonoBehaviour, IProfilePanel {
 	public UILabel lbName;
 	public UILabel lbLevel;
 	public UILabel lbGold;
 	public UILabel lbSilver;
+	public GameObject btCloudSave;
+	public GameObject btCloudLoad;
 
 	SelectProfileWindow _window;
 	int _index;
@@ -24,6 +27,8 @@ class ProfileExisting : MonoBehaviour, IProfilePanel {
 		lbLevel.text = (p.getCurrentLevel() + 1).ToString();
 		lbGold.text = p.getGold().ToString();
 		lbSilver.text = p.getSilver().ToString();
+		btCloudSave.SetActive(GameManager.S.gpgsManager.IsProfileCloudConnected(index));
+		btCloudLoad.SetActive(GameManager.S.gpgsManager.IsProfileCloudExist(index));
 		// A panel rebuilt after the window opened missed the window's own pass.
 		BaseWindow.localizeAll(this);
 	}
@@ -41,4 +46,8 @@ class ProfileExisting : MonoBehaviour, IProfilePanel {
 		GameManager.S.profiles.select(_index);
 		_window.windowManager.pushWindow(WindowManager.Window.ProfileDelete, (Action<int>)_window.refreshPanel);
 	}
+
+	public void onCloudSave() { _window.TrySaveProfileToCloud(_index); }
+
+	public void onCloudLoad() { _window.TryLoadProfileFromCloud(_index); }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Google Play Games (PlayGamesPlatform, client configuration): sign-in succeeds at once, achievement steps are recorded.
+// Stand-in for Google Play Games (PlayGamesPlatform, client configuration): sign-in succeeds at once (a test may refuse the next one), achievement steps are recorded and the achievements UI prints them.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -28,9 +28,10 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : ISocialPlatform
 	{
 		// Test hooks: steps sent per achievement (platform id after AddIdMapping), kept across Reset like a server's record;
-		// and how often the achievements UI was asked for.
+		// how often the achievements UI was asked for; set FailNextSignIn and the next sign-in is refused.
 		public static readonly Dictionary<string, int> Achievements = new Dictionary<string, int>();
 		public static int AchievementsUIShown;
+		public static bool FailNextSignIn;
 
 		static PlayGamesPlatform instance;
 
@@ -90,6 +91,12 @@ namespace GooglePlayGames
 		{
 			AchievementsUIShown++;
 			Debug.Log("GPGS: achievements UI shown");
+			foreach (string id in idMap.Values)
+			{
+				int steps;
+				Achievements.TryGetValue(id, out steps);
+				Debug.Log("GPGS: achievement " + id + ": " + steps + " steps");
+			}
 		}
 
 		public void SignOut()
@@ -104,6 +111,13 @@ namespace GooglePlayGames
 
 			public void Authenticate(Action<bool> callback)
 			{
+				if (FailNextSignIn)
+				{
+					FailNextSignIn = false;
+					Debug.Log("GPGS: sign-in refused");
+					callback(false);
+					return;
+				}
 				authenticated = true;
 				Debug.Log("GPGS: signed in");
 				callback(true);

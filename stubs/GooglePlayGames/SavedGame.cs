@@ -1,4 +1,4 @@
-// Stand-in for Google Play Games saved games: each saved game is the file gpgs_saves/<name> in the data folder; callbacks run at once.
+// Stand-in for Google Play Games saved games: each saved game is the file gpgs_saves/<name> in the data folder; callbacks run on the next frame, as the service answers later.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
@@ -44,17 +44,26 @@ namespace GooglePlayGames
 	{
 		public static string Folder { get { return Path.Combine(Application.persistentDataPath, "gpgs_saves"); } }
 
+		static void Later(Action action)
+		{
+			Action once = null;
+			once = () => { EngineHost.FrameStarted -= once; try { action(); } catch (Exception e) { Debug.LogException(e); } };
+			EngineHost.FrameStarted += once;
+		}
+
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
 			Directory.CreateDirectory(Folder);
-			callback(SavedGameRequestStatus.Success, new Metadata { name = filename, path = Path.Combine(Folder, filename) });
+			Metadata m = new Metadata { name = filename, path = Path.Combine(Folder, filename) };
+			Later(() => callback(SavedGameRequestStatus.Success, m));
 		}
 
 		// A saved game never written reads as no bytes.
 		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
 		{
 			string path = ((Metadata)metadata).path;
-			completedCallback(SavedGameRequestStatus.Success, File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
+			byte[] data = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+			Later(() => completedCallback(SavedGameRequestStatus.Success, data));
 		}
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
@@ -62,7 +71,7 @@ namespace GooglePlayGames
 			Metadata m = (Metadata)metadata;
 			File.WriteAllBytes(m.path, updatedBinaryData);
 			if (updateForMetadata.description != null) m.description = updateForMetadata.description;
-			callback(SavedGameRequestStatus.Success, m);
+			Later(() => callback(SavedGameRequestStatus.Success, m));
 		}
 
 		class Metadata : ISavedGameMetadata

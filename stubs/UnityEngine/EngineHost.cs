@@ -24,15 +24,21 @@ namespace UnityEngine
         // input, scene and the quit flag are cleared, PlayerPrefs are read again from dataDir.
         public static void Start(string resourcesDir, string dataDir)
         {
-            foreach (var g in roots.ToArray()) Kill(g);
-            Flush();
-            roots.Clear(); coroutines.Clear();
+            Stop();
             resources = resourcesDir; data = dataDir;
             Directory.CreateDirectory(dataDir);
             Resources.cache.Clear();
             Time.Reset(); Input.Reset(); SceneManager.Reset(); Physics.Reset();
             quit = false;
             PlayerPrefs.Load();
+        }
+
+        // The app ends: every object is destroyed (OnDisable, OnDestroy), as when Unity quits.
+        public static void Stop()
+        {
+            foreach (var g in roots.ToArray()) Kill(g);
+            Flush();
+            roots.Clear(); coroutines.Clear();
         }
 
         public static void RunFrames(int n) { for (int i = 0; i < n && !quit; i++) Frame(); }

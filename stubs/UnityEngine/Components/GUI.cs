@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: immediate-mode GUI (draws nothing; a test can press a button by its text).
+// Stand-in for the Unity engine: immediate-mode GUI (draws nothing; the host's tap presses a button by its text).
 namespace UnityEngine
 {
     public static class GUI
@@ -6,11 +6,12 @@ namespace UnityEngine
         public static Color color = Color.white;
         public static Matrix4x4 matrix = Matrix4x4.identity;
         static string pressed;
-        // The next Button call with this text returns true.
-        public static void PressButton(string text) => pressed = text;
+        static int frame;
+        // During the next frame, the first Button call with this text returns true.
+        public static void PressButton(string text) { pressed = text; frame = Time.frameCount + 1; }
         public static bool Button(Rect position, string text)
         {
-            if (pressed == null || text != pressed) return false;
+            if (pressed == null || text != pressed || Time.frameCount != frame) return false;
             pressed = null;
             return true;
         }
