@@ -20,6 +20,8 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
     public TweenPosition            weaponSwitcherAnimation;
     public WeaponSwitcherIcons      weaponSwitcherIcons;
     public AbilityItem[]            abilities;
+    public UILabel                  txtMessage;
+    private float                   _messageTimer;
 
     private UpgradeData             _item1;
     private UpgradeData             _item2;
@@ -65,6 +67,9 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
     /// </summary>
     protected override void _onUpdate(float dt)
     {
+        // The message counts down in game time, so pause holds it.
+        if (_messageTimer > 0 && (_messageTimer -= ttCore.GameTime.deltaTime) <= 0)
+            hideMessage();
         _updateState();
     }
 
@@ -242,16 +247,22 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
 	//подсказка
     public void showMessage(string message, float seconds = 3)
     {
-
+        // The level reader has no localizer, so the key comes raw, as GameTutorialWindow also finds.
+        txtMessage.text = LocDB.Get(message);
+        txtMessage.gameObject.SetActive(true);
+        _messageTimer = seconds;
+        if (seconds <= 0) hideMessage();
     }
     
     public void hideMessage()
     {
+        _messageTimer = 0;
+        txtMessage.gameObject.SetActive(false);
     }
 
     public bool isMessageVisible()
     {
-        return false;
+        return txtMessage.gameObject.activeSelf;
     }
 
     public void showTutorial(string message, string image)

@@ -17,7 +17,7 @@ namespace GameData
             {
                 damage = damage,
                 fireRate = fireRate,
-                piercingPercent = piercingPercent * 0.01f,
+                piercingPercent = piercingPercent,
                 bullet = bulletType,
             };
         }

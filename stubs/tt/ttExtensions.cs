@@ -96,12 +96,16 @@ public static class ttExtensions
 		return c != null && ttCore.MultiObjectPool.free(c.gameObject);
 	}
 
-	// Shows or hides the renderers of the object (and of its children when recursive); the object stays active.
+	// Shows or hides the object (and its children when recursive): its renderers and its colliders, so a hidden
+	// object is neither seen nor hit; the object stays active.
 	public static void setVisible(this GameObject go, bool visible, bool recursive = false)
 	{
 		foreach (var r in go.GetComponentsInChildren<Renderer>(true))
 			if (recursive || r.gameObject == go)
 				r.enabled = visible;
+		foreach (var c in go.GetComponentsInChildren<Collider>(true))
+			if (recursive || c.gameObject == go)
+				c.enabled = visible;
 	}
 
 	public static void setVisible(this Component c, bool visible, bool recursive = false)
@@ -146,10 +150,11 @@ public static class ttExtensions
 	public static Vector3 toX0Z(this Vector3 v) { return new Vector3(v.x, 0, v.z); }
 	public static Vector3 toX0Z(this Vector3 v, float y) { return new Vector3(v.x, y, v.z); }
 
-	// Heading in degrees about +Y: 0 = +Z, 90 = +X (matches Quaternion.AngleAxis(deg, Vector3.up)).
+	// Heading in degrees about +Y of a direction taken as transform.right: 0 = +X, 90 = -Z
+	// (Quaternion.AngleAxis(deg, Vector3.up) * Vector3.right gives the direction back).
 	public static float dirToAngleDegX0Z(this Vector3 dir)
 	{
-		return (float)(Math.Atan2(dir.x, dir.z) * 180 / Math.PI);
+		return (float)(Math.Atan2(-dir.z, dir.x) * 180 / Math.PI);
 	}
 
 	public static float randomFloat(this float min, float max) { return UnityEngine.Random.Range(min, max); }

@@ -38,7 +38,7 @@ public class ProfileTests
         p.changeGold(7);
         p.changeSilver(-3);
         p.setCurrentLevel(2);
-        p.doUpgrade("some_upgrade", 2);
+        p.doUpgrade("minigun_damage", 2);
         GlobalCtx.S.g_playerWin = true;
         p.onMissionEnded();
         p.setTutorialShown("IntermissionWindow");
@@ -50,7 +50,7 @@ public class ProfileTests
         Assert.Equal(Data.globals.startupGold + 7, q.getGold());
         Assert.Equal(Data.globals.startupSilver - 3, q.getSilver());
         Assert.Equal(2, q.getCurrentLevel());
-        Assert.Equal(2, q.getUpgradeLevel("some_upgrade"));
+        Assert.Equal(2, q.getUpgradeLevel("minigun_damage"));
         Assert.True(q.isTutorialShown("IntermissionWindow"));
         var ach = q.checkAchievments();
         Assert.Equal("win_missions", ach.getName());

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: ParticleSystem and the legacy ParticleEmitter/ParticleAnimator (state only, no simulation).
+// A non-looping system is playing (and alive) for `duration` seconds of game time after Play, then stops by itself.
 using System;
 
 namespace UnityEngine
@@ -6,12 +7,15 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool loop = true, playOnAwake = true;
+        public float duration = 1;
         bool playing, emitting = true;
+        float started;
         Particle[] particles = new Particle[0];
-        public bool isPlaying => playing;
+        public bool isPlaying => playing && (loop || Time.time - started < duration);
+        public bool IsAlive() => isPlaying;
         public int particleCount => particles.Length;
         public EmissionModule emission => new EmissionModule(this);
-        public void Play() => playing = true;
+        public void Play() { playing = true; started = Time.time; }
         public void Stop() => playing = false;
         public void Clear() => particles = new Particle[0];
         public int GetParticles(Particle[] into)
