@@ -33,7 +33,9 @@ public static class GameHost
             entry.AddComponent<EntryPoint>();
             var camera = new GameObject("Camera");
             camera.AddComponent<Camera>();
+            // The UI lives far above the field, so its colliders never meet the world's.
             var uiRoot = new GameObject("UIRoot") { tag = "UIRoot" };
+            uiRoot.transform.position = new Vector3(0, 10000, 0);
             uiRoot.AddComponent<UIRoot>();
             var uiCamera = new GameObject("UICamera");
             uiCamera.transform.SetParent(uiRoot.transform);
@@ -92,7 +94,10 @@ public static class GameHost
                 if (hit != null) UICamera.SimulateTap(hit); else GUI.PressButton(path); // an immediate-mode GUI button by its text
                 EngineHost.RunFrames(1); break;
             case "press": UICamera.SimulatePress(Find(a[1]), new Vector2(F(2), F(3))); EngineHost.RunFrames(1); break;
-            case "drag": UICamera.SimulateDrag(new Vector2(F(1), F(2))); EngineHost.RunFrames(1); break;
+            case "drag":
+                // The device names the object under the finger, when the script says which it is.
+                if (a.Length > 3) UICamera.hoveredObject = Find(a[3]);
+                UICamera.SimulateDrag(new Vector2(F(1), F(2))); EngineHost.RunFrames(1); break;
             case "release": UICamera.SimulateRelease(); EngineHost.RunFrames(1); break;
             case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineHost.RunFrames(1); break;
             case "screen": PrintScreen(output); break;

@@ -73,7 +73,7 @@ internal class EquipmentWindow : BaseWindow
             // twice. E.g. [A,B,C] with C dropped on slot 0 gives [C,B,A].
             for (int i = 0; i < 3; ++i)
             {
-                if (i != index && u[i].icon == data.icon)
+                if (i != index && u[i] != null && u[i].icon == data.icon)
                 {
                     prof.setCurrentBuilding(i, u[index]);
                 }

@@ -333,6 +333,8 @@ public class Profile {
   public void changeSilver (int delta) { _silver += delta; _moneyChanged(); }
   void _moneyChanged () { if (GlobalCtx.S != null) { GlobalCtx.S.doOnMoneyChanged(); } }
   public bool hasSpentRealMoney () { return _realMoney; }
+  public void setRealMoneySpent () { _realMoney = true; }
+  public List<ProfileAchievment> getAchievments () { return _achievments; }
 
   public ExtraUpgrade getExUpgrade () { return _exUpgrade; }
   public DifficultyData getDifficulty () { return Data.get<DifficultyData>(_difficulty, DataType.Difficulty); }

@@ -1,0 +1,32 @@
+// Stand-in for the in-app purchase store: it connects and answers on the next frame, as a store answers later; every
+// purchase comes back unpaid (cancelled) unless a test has called ConfirmNextPurchase.
+using System;
+using UnityEngine;
+
+namespace Store
+{
+	public static class InAppStore
+	{
+		static bool confirmNext;
+
+		// Test hook: the next purchase is paid.
+		public static void ConfirmNextPurchase() { confirmNext = true; }
+
+		public static void Connect(Action<bool> onConnected) { Later(() => onConnected(true)); }
+
+		public static void Purchase(string productId, Action<bool> onPaid)
+		{
+			bool paid = confirmNext;
+			confirmNext = false;
+			Debug.Log("Store: " + productId + (paid ? " paid" : " cancelled"));
+			Later(() => onPaid(paid));
+		}
+
+		static void Later(Action action)
+		{
+			Action once = null;
+			once = () => { EngineHost.FrameStarted -= once; action(); };
+			EngineHost.FrameStarted += once;
+		}
+	}
+}
