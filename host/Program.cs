@@ -13,26 +13,38 @@ public static class GameHost
     public static string DefaultDataDir { get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".td-game"); } }
 
     /// Starts the engine and builds the first scene; the first frames run Init and the later states.
-    public static void Start(string dataDir)
+    /// With a level name: the test run, that level's scene started on its own (no GameManager yet).
+    public static void Start(string dataDir, string testLevel = null)
     {
         Directory.CreateDirectory(dataDir);
         EngineHost.Start(ResourcesDir, dataDir);
-        // A new launch: the Play Games client starts signed out.
+        // A new launch: the Play Games client starts signed out, no game started, no battle profile.
         GooglePlayGames.PlayGamesPlatform.Reset();
+        GameManager.isGameStarted = false;
+        GameManager.battleProfile = null;
         EngineHost.BuildScene = BuildScene;
-        BuildScene("first");
+        BuildScene(testLevel == null ? "first" : "test");
+        if (testLevel == null) return;
+        GameData.Data.create();
+        int i = Array.FindIndex(GameData.Data.levels, l => l.name == testLevel);
+        if (i < 0) throw new ArgumentException("No level '" + testLevel + "' in level_list");
+        // GameWorld.Awake finds no GameManager and makes one; the manager's roots outlive scene loads.
+        LevelScene.Build(Level.LevelPlayer.loadLevel(GameData.Data.levels[i]).location, i + 1);
+        foreach (var o in new Component[] { GameManager.S, GlobalCtx.S, GlobalPrefabs.S })
+            UnityEngine.Object.DontDestroyOnLoad(o.gameObject);
     }
 
     /// Builds, for a scene name, the objects whose scripts the code expects to find there.
     public static void BuildScene(string scene)
     {
-        if (scene == "first")
+        if (scene == "first" || scene == "test")
         {
-            // EntryPoint first: its Awake marks the game as started before GameManager.Awake runs.
-            var entry = new GameObject("EntryPoint");
-            entry.AddComponent<EntryPoint>();
-            var camera = new GameObject("Camera");
-            camera.AddComponent<Camera>();
+            if (scene == "first")
+            {
+                // EntryPoint first: its Awake marks the game as started before GameManager.Awake runs.
+                new GameObject("EntryPoint").AddComponent<EntryPoint>();
+                new GameObject("Camera").AddComponent<Camera>();
+            }
             // The UI lives far above the field, so its colliders never meet the world's.
             var uiRoot = new GameObject("UIRoot") { tag = "UIRoot" };
             uiRoot.transform.position = new Vector3(0, 10000, 0);
@@ -41,7 +53,7 @@ public static class GameHost
             uiCamera.transform.SetParent(uiRoot.transform);
             uiCamera.AddComponent<Camera>();
             uiCamera.AddComponent<UICamera>();
-            ttExtensions.createInstance("core/GameManager");
+            if (scene == "first") ttExtensions.createInstance("core/GameManager");
             foreach (var root in EngineHost.Roots.ToList())
                 UnityEngine.Object.DontDestroyOnLoad(root);
         }
@@ -138,10 +150,11 @@ public static class GameHost
 
     public static int Main(string[] args)
     {
-        string data = DefaultDataDir;
+        string data = DefaultDataDir, level = null;
         for (int i = 0; i + 1 < args.Length; ++i)
             if (args[i] == "--data") data = args[i + 1];
-        Start(data);
+            else if (args[i] == "--level") level = args[i + 1];
+        Start(data, level);
         string line;
         bool running = true;
         while (running && (line = Console.ReadLine()) != null)

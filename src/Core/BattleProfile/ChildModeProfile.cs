@@ -70,12 +70,12 @@ namespace Core.BattleProfile
                     continue;
                 }
                 int currLevel = profile.getUpgradeLevel(pair.name);
-                // A level already above the upgrade's max is left as is.
-                if (currLevel > upg.getMaxLevel())
+                // A level already at the upgrade's max is left as is.
+                if (currLevel >= upg.getMaxLevel())
                 {
                     continue;
                 }
-                profile.doUpgrade(pair.name, currLevel);
+                profile.doUpgrade(pair.name, currLevel + 1);
             }
         }
 
