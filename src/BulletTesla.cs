@@ -137,9 +137,8 @@ class BulletTesla : BulletBase {
 	}
 	
 	void _damageTarget(Enemy enemy) {
-		// For example, a table of {100, 60, 30} with 50 damage gives 50, 30 and 15. The int cast
-		// truncates.
-		var damage = (int)(this._damageTablePercent[this._curTarget] * 0.01f * this._curDamage);
+		// For example, a table of {100, 60, 30} with 50 damage gives 50, 30 and 15.
+		var damage = this._damageTablePercent[this._curTarget] * this._curDamage / 100;
 		enemy.damageable.onDamage (damage, this._weaponType);
 		this._damagedEnemies.Add (enemy);
 		this._curTarget++;

@@ -262,6 +262,8 @@ class PlayerBase: MonoBehaviour{
 						var b = _deadBuildings[_deadBuildings.Count -1];
 						var dm = b.damageable;
 						b.gameObject.SetActive(true);
+						_deadBuildings.Remove(b);
+						_aliveBuildings.Add(b);
 						int healed = Math.Min(delta, dm.maxHp);
 						dm.healHp(healed);
 						delta -= healed;

@@ -67,6 +67,7 @@ namespace Game
 			var obj = GameWorld.S.pool.lockObj(_bulletPrefab);
 			GameWorld.S.bullets.addChildResetPRS(obj);
 			obj.transform.position = firePos.position;
+			obj.transform.rotation = firePos.rotation;
 
 			// Guided rockets get no spread rotation.
 			if (!data.isGuidedRocket)

@@ -55,7 +55,8 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        [SerializeField] Material[] _materials = new Material[0];
+        // One blank material, as a renderer of an imported model holds (Enemy.SetSecondMaterial keeps materials[0]).
+        [SerializeField] Material[] _materials = { new Material() };
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Material sharedMaterial
         {
