@@ -110,4 +110,21 @@ public class BattleUiTests
         if (Top == WindowManager.Window.GameTutorial) Play.Do("tap GameTutorialWindow/Continue");   // the level's tutorial wave again
         Assert.Equal(WindowManager.Window.Game, Top);
     }
+    [Fact]
+    public void EnergyIsBoughtWithGoldOnlyBelowMax()
+    {
+        Battle();
+        var b = PlayerBase.S;
+        int gold = GameManager.menuProfile.getGold();
+        Play.Do("tap GameWindow/EnergyAdd");
+        Assert.Equal(gold, GameManager.menuProfile.getGold());
+        b.spentEnergy(b.maxEnergy);
+        Play.Do("wait 0.1", "tap GameWindow/EnergyAdd");
+        Assert.Equal(gold - b.energyRestoreCost, GameManager.menuProfile.getGold());
+        Assert.True(b.curEnergy > 0);
+        GameManager.menuProfile.changeGold(-GameManager.menuProfile.getGold());
+        b.spentEnergy(b.maxEnergy);
+        Play.Do("wait 0.1", "tap GameWindow/EnergyAdd");
+        Assert.Equal(0, b.curEnergy);
+    }
 }

@@ -75,4 +75,18 @@ public class CloudTests
         GameManager.S.gpgsManager.FlushAchievements();
         Assert.Equal(before + 1, PlayGamesPlatform.Achievements[GPGSIds.achievement_win_missions_1]);
     }
+
+    [Fact]
+    public void RemindersScheduledOnLeavingAndCancelledOnReturn()
+    {
+        Launch();
+        var log = new System.IO.StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
+        try { EngineHost.SetPaused(true); EngineHost.SetPaused(false); }
+        finally { System.Console.SetOut(stdout); }
+        string s = log.ToString();
+        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(s, "scheduleLocalNotification").Count);
+        Assert.True(s.LastIndexOf("cancelAllLocalNotifications") > s.LastIndexOf("scheduleLocalNotification"));
+    }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using Core;
 using GameData;
@@ -121,5 +122,50 @@ public class ShopTests
 
         Play.Do("tap EquipmentWindow/Start");
         Assert.Equal(GameManager.State.LoadingGame, GameManager.S.currentStateId);
+    }
+    [Fact]
+    public void ItemDialogEquipsAnOwnedItemInTheFirstFreeSlot()
+    {
+        Play.Start();
+        var p = GameManager.S.profiles.create(0);
+        p.doUpgrade("open_energy_gen", 1);
+        p.setCurrentLevel(Data.globals.buildingTreeUnlock);
+        foreach (var t in Data.globals.tutorial) p.setTutorialShown(t.window);
+        p.save();
+        Play.Do("tap MainMenuWindow/Start", "tap Slot1/ProfileExisting/Play", "wait 2", "tap DailyRewardWindow/Next",
+            "tap IntermissionWindow/Next", "tap IntermissionWindow/Next", "tap IntermissionWindow/Next",
+            "tap EquipmentWindow/Buildings/Item3/EquipmentItem");
+        Assert.Equal(WindowManager.Window.EquipmentDlg, Top);
+        Play.Do("tap EquipmentDlgWindow/Equip");
+        Assert.Equal(new[] { "barracks", "depot", "energy_gen" }, P.usedBuildings);
+    }
+
+    [Fact]
+    public void AchievementsListRateDialogAndHelpSlides()
+    {
+        Play.Start();
+        var p = GameManager.S.profiles.create(0);
+        foreach (var t in Data.globals.tutorial) p.setTutorialShown(t.window);
+        p._winCounter = GameConstants.rateShowPeriod;
+        p.save();
+        Play.Do("tap MainMenuWindow/Start", "tap Slot1/ProfileExisting/Play", "wait 2", "tap DailyRewardWindow/Next");
+        // Enough wins: the rate dialog once, not on the next visit.
+        Assert.Equal(WindowManager.Window.GameRate, Top);
+        Play.Do("tap GameRateWindow/Later");
+        Assert.Equal(WindowManager.Window.Intermission, Top);
+        string list = Play.Do("tap IntermissionWindow/Medals", "screen");
+        Assert.Equal(WindowManager.Window.Achievements, Top);
+        foreach (var a in Data.get<GameData.Achievments.AchievmentData>(DataType.Achievment))
+            Assert.Contains("AchievementsWindow(Clone)/List/" + a.name + "/Name: ", list);
+        Play.Do("key escape", "key escape", "wait 2", "tap Slot1/ProfileExisting/Play", "wait 2");
+        Assert.Equal(WindowManager.Window.Intermission, Top);
+
+        // Help: every slide steps on to the next, the last back to the main menu.
+        Play.Do("tap IntermissionWindow/Back", "wait 2", "key escape", "tap MainMenuWindow/Help");
+        int slides = 0;
+        for (; Top == WindowManager.Window.GameTutorial && slides < 30; slides++)
+            Play.Do("tap GameTutorialWindow/Continue", "wait 0.1");
+        Assert.InRange(slides, 2, 29);
+        Assert.Equal(WindowManager.Window.MainMenu, Top);
     }
 }

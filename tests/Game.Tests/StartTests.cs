@@ -29,6 +29,20 @@ public class StartTests
         Assert.True(EngineHost.QuitRequested);
     }
 
+    [Fact]
+    public void MenuLinksOpenTheStoreAndPages()
+    {
+        Play.Start();
+        var log = new StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
+        try { Play.Do("tap MainMenuWindow/Rate", "tap MainMenuWindow/Promo", "tap MainMenuWindow/FB"); }
+        finally { System.Console.SetOut(stdout); }
+        Assert.Contains("OpenURL: market://details?id=" + Application.identifier, log.ToString());
+        Assert.Contains("OpenURL: market://details?id=com.", log.ToString().Replace(Application.identifier, ""));
+        Assert.Contains("OpenURL: https://www.facebook.com/", log.ToString());
+    }
+
     static object Read(string xml)
     {
         var r = new ObjectReader(false);
