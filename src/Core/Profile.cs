@@ -435,6 +435,7 @@ public class Profile {
     _visitDay = rewards.Length == 0 ? 0 : streak ? _visitDay+1 : 1;
     _lastVisit = _dayKey(today);
     _daysInGame++;
+    foreach (ProfileAchievment a in _achievments) { if (a.getData().condition is AVisitDays) { a.incrementCounter(); } }
     if (_visitDay > 0) { changeSilver(rewards[_visitDay-1]); }
     save();
     return _visitDay;

@@ -92,6 +92,7 @@ public class ProfileTests
         p = GameManager.S.profiles.get(0);
         Assert.Equal(2, p.DoVisitToday());
         Assert.Equal(2, p.GetDaysInGame());
+        Assert.Equal(2, p.getAchievments().Find(a => a.getName() == "visit_days").getCounter());
     }
 
     [Fact]
