@@ -104,7 +104,9 @@ public static class GameHost
                 GameObject hit = null;
                 try { hit = Find(path); } catch (ArgumentException) { }
                 if (hit != null) UICamera.SimulateTap(hit); else GUI.PressButton(path); // an immediate-mode GUI button by its text
-                EngineHost.RunFrames(1); break;
+                EngineHost.RunFrames(1);
+                if (hit == null && GUI.PressMissed) throw new ArgumentException("No object or GUI button '" + path + "'");
+                break;
             case "press": UICamera.SimulatePress(Find(a[1]), new Vector2(F(2), F(3))); EngineHost.RunFrames(1); break;
             case "drag":
                 // The device names the object under the finger, when the script says which it is.
@@ -158,7 +160,8 @@ public static class GameHost
         string line;
         bool running = true;
         while (running && (line = Console.ReadLine()) != null)
-            running = Execute(line, Console.Out);
+            try { running = Execute(line, Console.Out); }
+            catch (ArgumentException e) { Console.WriteLine(e.Message); }
         if (running)
         {
             while (!EngineHost.QuitRequested) EngineHost.RunFrames(30);

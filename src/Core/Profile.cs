@@ -258,8 +258,6 @@ public class Profile {
 
   // Restores the checkers of the saved achievements, adds those new in data, drops those gone.
   public void afterLoad () {
-    Array.Resize(ref usedWeapons, GameConstants.maxWeaponSlots);
-    Array.Resize(ref usedBuildings, GameConstants.maxBuildingSlots);
     List<ProfileAchievment> list = new List<ProfileAchievment>();
     foreach (AchievmentData a in Data.get<AchievmentData>(DataType.Achievment)) {
       ProfileAchievment pa = _achievments.Find(x => x.getName() == a.name);
@@ -272,7 +270,6 @@ public class Profile {
   public void save () {
     if (_id < 0) { return; }
     string path = FileSystem.makeFullPath(makeFileName(_id));
-    Directory.CreateDirectory(Path.GetDirectoryName(path));
     File.WriteAllBytes(path, _toBytes());
   }
 

@@ -67,7 +67,6 @@ namespace Game
 			var obj = GameWorld.S.pool.lockObj(_bulletPrefab);
 			GameWorld.S.bullets.addChildResetPRS(obj);
 			obj.transform.position = firePos.position;
-			obj.transform.rotation = firePos.rotation;
 
 			// Guided rockets get no spread rotation.
 			if (!data.isGuidedRocket)

@@ -1,4 +1,4 @@
-// Stand-in for EZ Camera Shake: the shaker singleton; shakes are recorded, the camera does not move.
+// Stand-in for EZ Camera Shake: the shaker singleton; a shake gives back its values, the camera does not move.
 using UnityEngine;
 
 namespace EZCameraShake

@@ -69,7 +69,7 @@ public static class NGUITools
 // Moves a factor between 0 and 1 over `duration` seconds and applies it; disables itself at the end (Once).
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once, PingPong }
     public Style style = Style.Once;
     public float duration = 1f;
     float mFactor;
@@ -80,8 +80,7 @@ public abstract class UITweener : MonoBehaviour
         mFactor += mDir * Time.deltaTime / Mathf.Max(duration, 0.0001f);
         if (mFactor >= 1f || mFactor <= 0f)
         {
-            if (style == Style.Loop) mFactor = mFactor >= 1f ? 0f : 1f;
-            else if (style == Style.PingPong) { mFactor = Mathf.Clamp01(mFactor); mDir = -mDir; }
+            if (style == Style.PingPong) { mFactor = Mathf.Clamp01(mFactor); mDir = -mDir; }
             else { mFactor = Mathf.Clamp01(mFactor); enabled = false; }
         }
         Apply(mFactor);

@@ -210,7 +210,6 @@ namespace UnityEngine
         public static bool simulateMouseWithTouches { get; set; }
         public static bool touchSupported => true;
         public static int touchCount => finger ? 1 : 0;
-        public static Vector3 mousePosition => new Vector3(pos.x, pos.y, 0);
         public static bool GetMouseButton(int button) => button == 0 && finger;
         public static bool GetKeyDown(KeyCode key) => now.Contains(key);
         internal static void Reset() { next.Clear(); now.Clear(); finger = false; pos = new Vector2(0, 0); }

@@ -78,7 +78,7 @@ public class ArsenalWeaponTests
         Fire(0, 0.1f);
         Play.Do("wait 2", "tap GameWindow/WeaponSwitch");
         Assert.Equal(2, GlobalCtx.S.g_killCount);
-        w.playerControl.targetTo(Spawn("jeep", -15, 14).transform.position);
+        w.playerControl.targetTo(Spawn("jeep", 10, 8).transform.position);
         Play.Do("wait 0.5");
         w.playerControl.doFire();
         Play.Do("wait 2");

@@ -91,8 +91,7 @@ public class BattleUiTests
 
     static int ach_level(Profile p, string name)
     {
-        var f = typeof(Profile).GetField("_achievments", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        return ((System.Collections.Generic.List<ProfileAchievment>)f.GetValue(p)).First(x => x.getName() == name).getNextLevelNumber();
+        return p.getAchievments().First(x => x.getName() == name).getNextLevelNumber();
     }
 
     [Fact]

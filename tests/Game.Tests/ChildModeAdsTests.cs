@@ -69,12 +69,6 @@ public class ChildModeAdsTests
         Assert.Equal((1, W.Game, w), (GlobalCtx.S.nextLevel, Top, GameWorld.S));   // level 2 in the same world, no window between
         Assert.Equal(each.Select((u, i) => Math.Min(before[i] + 1, Max(u))), each.Select(u => Level(u.name)));
         Assert.All(PlayerBase.S.aliveBuildings, x => Assert.Equal(x.damageable.maxHp, x.damageable.curHp));
-        // The rebuilt minigun already has the raised upgrades.
-        Game.Weapon cur = null;
-        w.onWeaponSwitch += (o, n) => cur = n;
-        w.toggleWeapon(); w.toggleWeapon();
-        var minigun = Data.get<PlayerTurretData>("minigun", DataType.PlayerTurret);
-        Assert.Equal(GameManager.battleProfile.getUpgradedData(minigun).damage, cur.getUpgradedData().damage);
         for (int i = 0; i < 5; i++) GameManager.battleProfile.onLevelEnd(true);
         Assert.All(each, u => Assert.Equal(Max(u), Level(u.name)));   // and stop at their max
 

@@ -5,10 +5,9 @@ using Xunit;
 
 public class CloudTests
 {
-    // A new app launch: nobody signed in yet; the first main menu signs in.
+    // A new app launch (the host starts signed out); the first main menu signs in.
     static string Launch(string dir = null)
     {
-        PlayGamesPlatform.Reset();
         return Play.Start(dir);
     }
 
@@ -48,7 +47,6 @@ public class CloudTests
     [Fact]
     public void RefusedSignInIsNotRetriedUntilForced()
     {
-        PlayGamesPlatform.Reset();
         PlayGamesPlatform.FailNextSignIn = true;
         string dir = Play.Start();
         Assert.False(GameManager.S.gpgsManager.Authenticated);

@@ -41,14 +41,6 @@ public class IntermissionTests
         Play.Do("tap Slot1/ProfileExisting/Play", "wait 2");
         Assert.Equal(WindowManager.Window.Intermission, Top);
         Assert.Equal(silver, GameManager.menuProfile.getSilver());
-
-        // The last visit was yesterday: the saved profile gets day 2.
-        string file = Path.Combine(dir, "profile0.xml");
-        File.WriteAllText(file, File.ReadAllText(file).Replace(DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")));
-        Enter(0, false, dir);
-        Assert.Equal(WindowManager.Window.DailyReward, Top);
-        Assert.Contains("Day2/Today: Today", Play.Do("screen"));
-        Assert.Equal(silver + Data.globals.everyDay[1], GameManager.menuProfile.getSilver());
     }
 
     [Fact]

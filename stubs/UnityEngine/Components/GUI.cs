@@ -9,6 +9,8 @@ namespace UnityEngine
         static int frame;
         // During the next frame, the first Button call with this text returns true.
         public static void PressButton(string text) { pressed = text; frame = Time.frameCount + 1; }
+        // After that frame: whether no button took the press.
+        public static bool PressMissed => pressed != null;
         public static bool Button(Rect position, string text)
         {
             if (pressed == null || text != pressed || Time.frameCount != frame) return false;

@@ -12,7 +12,6 @@ namespace UnityEngine
         float started;
         Particle[] particles = new Particle[0];
         public bool isPlaying => playing && (loop || Time.time - started < duration);
-        public bool IsAlive() => isPlaying;
         public int particleCount => particles.Length;
         public EmissionModule emission => new EmissionModule(this);
         public void Play() { playing = true; started = Time.time; }

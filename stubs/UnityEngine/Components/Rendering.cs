@@ -14,7 +14,6 @@ namespace UnityEngine
         public int width, height;
     }
 
-    public class Texture2D : Texture { }
 
     public class AudioClip : Object { }
 
@@ -32,7 +31,6 @@ namespace UnityEngine
         }
         public bool HasProperty(string name) => name == "_Color" || name == "_MainTex" || colors.ContainsKey(name);
         public void SetColor(string name, Color value) { if (name == "_Color") color = value; else colors[name] = value; }
-        public Color GetColor(string name) => name == "_Color" ? color : colors.TryGetValue(name, out var c) ? c : new Color(0, 0, 0, 0);
     }
 
     public class Mesh : Object
