@@ -13,20 +13,9 @@ public static class AppLovin
 	public static void LoadRewardedInterstitial() { }
 	public static bool HasPreloadedInterstitial() { return initialized; }
 	public static bool IsIncentInterstitialReady() { return initialized; }
-	public static void ShowInterstitial() { NextFrame("HIDDENINTER"); }
+	public static void ShowInterstitial() { EngineHost.NextFrame(() => Send("HIDDENINTER")); }
 	// The reward amount and currency are set on AppLovin's dashboard, which has none here.
-	public static void ShowRewardedInterstitial() { NextFrame("REWARDAPPROVEDINFO|0|none", "HIDDENREWARDED"); }
-
-	static void NextFrame(params string[] events)
-	{
-		Action once = null;
-		once = () =>
-		{
-			EngineHost.FrameStarted -= once;
-			foreach (string ev in events) Send(ev);
-		};
-		EngineHost.FrameStarted += once;
-	}
+	public static void ShowRewardedInterstitial() { EngineHost.NextFrame(() => { Send("REWARDAPPROVEDINFO|0|none"); Send("HIDDENREWARDED"); }); }
 
 	// Like a message from the native side: onAppLovinEventReceived on the first active object of that name.
 	static void Send(string ev)

@@ -33,24 +33,17 @@ namespace ChartboostSDK
 		public static void showInterstitial(CBLocation location)
 		{
 			didDisplayInterstitial?.Invoke(location);
-			NextFrame(() => didCloseInterstitial?.Invoke(location));
+			EngineHost.NextFrame(() => didCloseInterstitial?.Invoke(location));
 		}
 
 		// The reward amount is set on Chartboost's dashboard, which has none here: 0.
 		public static void showRewardedVideo(CBLocation location)
 		{
-			NextFrame(() =>
+			EngineHost.NextFrame(() =>
 			{
 				didCompleteRewardedVideo?.Invoke(location, 0);
 				didCloseRewardedVideo?.Invoke(location);
 			});
-		}
-
-		static void NextFrame(Action action)
-		{
-			Action once = null;
-			once = () => { EngineHost.FrameStarted -= once; action(); };
-			EngineHost.FrameStarted += once;
 		}
 	}
 }

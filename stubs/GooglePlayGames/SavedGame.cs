@@ -44,18 +44,12 @@ namespace GooglePlayGames
 	{
 		public static string Folder { get { return Path.Combine(Application.persistentDataPath, "gpgs_saves"); } }
 
-		static void Later(Action action)
-		{
-			Action once = null;
-			once = () => { EngineHost.FrameStarted -= once; try { action(); } catch (Exception e) { Debug.LogException(e); } };
-			EngineHost.FrameStarted += once;
-		}
 
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
 			Directory.CreateDirectory(Folder);
 			Metadata m = new Metadata { name = filename, path = Path.Combine(Folder, filename) };
-			Later(() => callback(SavedGameRequestStatus.Success, m));
+			EngineHost.NextFrame(() => callback(SavedGameRequestStatus.Success, m));
 		}
 
 		// A saved game never written reads as no bytes.
@@ -63,7 +57,7 @@ namespace GooglePlayGames
 		{
 			string path = ((Metadata)metadata).path;
 			byte[] data = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
-			Later(() => completedCallback(SavedGameRequestStatus.Success, data));
+			EngineHost.NextFrame(() => completedCallback(SavedGameRequestStatus.Success, data));
 		}
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
@@ -71,7 +65,7 @@ namespace GooglePlayGames
 			Metadata m = (Metadata)metadata;
 			File.WriteAllBytes(m.path, updatedBinaryData);
 			if (updateForMetadata.description != null) m.description = updateForMetadata.description;
-			Later(() => callback(SavedGameRequestStatus.Success, m));
+			EngineHost.NextFrame(() => callback(SavedGameRequestStatus.Success, m));
 		}
 
 		class Metadata : ISavedGameMetadata

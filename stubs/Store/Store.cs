@@ -12,21 +12,14 @@ namespace Store
 		// Test hook: the next purchase is paid.
 		public static void ConfirmNextPurchase() { confirmNext = true; }
 
-		public static void Connect(Action<bool> onConnected) { Later(() => onConnected(true)); }
+		public static void Connect(Action<bool> onConnected) { EngineHost.NextFrame(() => onConnected(true)); }
 
 		public static void Purchase(string productId, Action<bool> onPaid)
 		{
 			bool paid = confirmNext;
 			confirmNext = false;
 			Debug.Log("Store: " + productId + (paid ? " paid" : " cancelled"));
-			Later(() => onPaid(paid));
-		}
-
-		static void Later(Action action)
-		{
-			Action once = null;
-			once = () => { EngineHost.FrameStarted -= once; action(); };
-			EngineHost.FrameStarted += once;
+			EngineHost.NextFrame(() => onPaid(paid));
 		}
 	}
 }

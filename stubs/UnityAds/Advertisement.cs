@@ -18,13 +18,10 @@ namespace UnityEngine.Advertisements
 
 		public static void Show(string placementId, ShowOptions showOptions)
 		{
-			Action once = null;
-			once = () =>
+			EngineHost.NextFrame(() =>
 			{
-				EngineHost.FrameStarted -= once;
 				if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(ShowResult.Finished);
-			};
-			EngineHost.FrameStarted += once;
+			});
 		}
 	}
 }

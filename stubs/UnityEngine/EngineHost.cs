@@ -17,6 +17,14 @@ namespace UnityEngine
 
         public static Action<string> BuildScene;
         public static event Action FrameStarted;
+
+        // Runs an action once at the start of the next frame, as a service's answer arrives later; a throw is logged.
+        public static void NextFrame(Action action)
+        {
+            Action once = null;
+            once = () => { FrameStarted -= once; try { action(); } catch (Exception e) { Debug.LogException(e); } };
+            FrameStarted += once;
+        }
         public static bool QuitRequested => quit;
         public static IEnumerable<GameObject> Roots => roots.ToArray();
 
