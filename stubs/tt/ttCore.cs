@@ -147,7 +147,7 @@ namespace ttCore
 			if (go == null) go = create(prefab);
 			_entries[go].locked = true;
 			go.SetActive(true);
-			foreach (var p in callbacks(go)) p.onBeforeLock();
+			foreach (var p in go.GetComponents<IPoolObject>()) p.onBeforeLock();
 			return go;
 		}
 
@@ -158,20 +158,12 @@ namespace ttCore
 			if (go == null || !_entries.TryGetValue(go, out e)) return false;
 			if (!e.locked) return true;
 			e.locked = false;
-			foreach (var p in callbacks(go)) p.onBeforeUnlock();
+			foreach (var p in go.GetComponents<IPoolObject>()) p.onBeforeUnlock();
 			go.SetActive(false);
 			var pool = e.pool;
 			if (pool.Root != null) go.transform.SetParent(pool.Root.transform);
 			pool.freeList(e.prefab).Add(go);
 			return true;
-		}
-
-		static List<IPoolObject> callbacks(GameObject go)
-		{
-			var r = new List<IPoolObject>();
-			foreach (var c in go.GetComponentsInChildren<Component>(true))
-				if (c.gameObject == go && c is IPoolObject p) r.Add(p);
-			return r;
 		}
 
 		static GameObject load(string path)

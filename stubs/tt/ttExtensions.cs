@@ -18,19 +18,10 @@ public static class ttExtensions
 		return UnityEngine.Object.Instantiate(prefab);
 	}
 
-	// Components on the object itself (not its children).
-	static IEnumerable<Component> own(GameObject go)
-	{
-		foreach (var c in go.GetComponentsInChildren<Component>(true))
-			if (c.gameObject == go)
-				yield return c;
-	}
-
 	public static T GetComponentI<T>(this GameObject go) where T : class
 	{
-		foreach (var c in own(go))
-			if (c is T t) return t;
-		return null;
+		var own = go.GetComponents<T>();
+		return own.Length > 0 ? own[0] : null;
 	}
 
 	public static T GetComponentInChildrenI<T>(this GameObject go) where T : class
