@@ -275,13 +275,13 @@ class GameWorld : MonoBehaviour
 				// The selected turret is read before init and restored after it.
 				int currTurreId = playerControl.getCurrentTurret();
 				var gManager = GameManager.battleProfile;
+				// The profile is told the level was won whatever isPlayerWon is.
+				gManager.onLevelEnd(true);
 				playerControl.init(new PlayerTurretData[]{
 					GameData.Data.get<PlayerTurretData>(gManager.usedWeapons[0], DataType.PlayerTurret),
 					GameData.Data.get<PlayerTurretData>(gManager.usedWeapons[1], DataType.PlayerTurret),
 					});
 				playerControl.setCurrentTurret(currTurreId);
-				// The profile is told the level was won whatever isPlayerWon is.
-				gManager.onLevelEnd(true);
 				GlobalCtx.S.nextLevel = lvlNext;
 				// The HUD is taken from the current levelPlayer because loadCurrentLevel replaces
 				// it.

@@ -34,6 +34,8 @@ namespace Game
         }
 
         protected override void _onUpdate(float dt) {
+            // Killed earlier in this frame: the view is destroyed only at the frame's end.
+            if (_controller == null) return;
             _weapon.update(dt);
             // The weapon updates first, so the controller sees this frame's cooldown state.
             _controller.control(dt);

@@ -150,7 +150,7 @@ public static class ttExtensions
 
 	public static float randomFloat(this float min, float max) { return UnityEngine.Random.Range(min, max); }
 
-	public static T randomItem<T>(this IList<T> list) { return list[UnityEngine.Random.Range(0, list.Count)]; }
+	public static T randomItem<T>(this IList<T> list) { return list.Count == 0 ? default(T) : list[UnityEngine.Random.Range(0, list.Count)]; }
 
 	public static Color setA(this Color c, float a) { c.a = a; return c; }
 }

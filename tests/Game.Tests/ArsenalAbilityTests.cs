@@ -139,8 +139,8 @@ public class ArsenalAbilityTests
     {
         var w = Enter(2, "open_defence", "open_turret");
         var all = Data.get<EnemyData>(DataType.Enemy).ToList();
-        // Every controller in AI/ drives an enemy kind; air and ground kinds, a boss with resistances.
-        Assert.Equal(typeof(AIController).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(AIController))).Select(t => t.Name).OrderBy(n => n),
+        // Every controller in AI/ but the towers' own drives an enemy kind; air and ground kinds, a boss with resistances.
+        Assert.Equal(typeof(AIController).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(AIController)) && t != typeof(BaseTurretAI)).Select(t => t.Name).OrderBy(n => n),
             all.Select(e => AIController.create(e.aiController).GetType().Name).Distinct().OrderBy(n => n));
         Assert.Null(AIController.create("Nope"));
         Assert.Equal(new[] { LayerType.Ground, LayerType.Air }, all.Select(e => e.layerType).Distinct());

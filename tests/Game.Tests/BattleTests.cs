@@ -74,6 +74,20 @@ public class BattleTests
         Assert.NotEqual(WindowManager.Window.Game, Top);
     }
 
+    [Fact]
+    public void TheDozerDestroysTheBuildingItDrivesInto()
+    {
+        Enter(0);
+        Play.Do("tap GameTutorialWindow/Continue");
+        var depot = PlayerBase.S.aliveBuildings.Single(b => b.transform.position.z == 0);
+        var hits = new System.Collections.Generic.List<int>();
+        depot.damageable.OnDamage += (d, damage) => hits.Add(damage);
+        Spawn("dozer", 0).transform.position = new Vector3(-24, 0.1f, 0);   // just short of the base
+        for (int i = 0; i < 10 && hits.Count == 0; i++) EngineHost.RunSeconds(1);
+        Assert.Equal(depot.damageable.maxHp, hits.Single());                 // one touch takes all its hp
+        Assert.DoesNotContain(depot, PlayerBase.S.aliveBuildings);
+    }
+
     static Enemy Spawn(string name, float z)
     {
         return CmdEnemyWave.spawnEnemy(new CommandCtx(), new DataRef(name, DataType.Enemy), new Vector3(0, 0, z));

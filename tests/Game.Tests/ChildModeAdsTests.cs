@@ -68,6 +68,11 @@ public class ChildModeAdsTests
         for (int i = 0; i < 200 && GlobalCtx.S.nextLevel == 0; i++) EngineHost.RunSeconds(1);
         Assert.Equal((1, W.Game, w), (GlobalCtx.S.nextLevel, Top, GameWorld.S));   // level 2 in the same world, no window between
         Assert.Equal(each.Select((u, i) => Math.Min(before[i] + 1, Max(u))), each.Select(u => Level(u.name)));
+        Game.Weapon[] turrets = null;                                       // level 2's turrets carry the raised values
+        w.onWeaponSwitch += (a, b) => turrets = new[] { a, b };
+        Play.Do("tap GameWindow/WeaponSwitch");
+        Assert.Equal(GameManager.battleProfile.getUpgradedData(Data.get<PlayerTurretData>("minigun", DataType.PlayerTurret)).damage, turrets[0].getUpgradedData().damage);
+        Assert.Equal(GameManager.battleProfile.getUpgradedData(Data.get<PlayerTurretData>("cannon", DataType.PlayerTurret)).piercingPercent, turrets[1].getUpgradedData().piercingPercent);
         Assert.All(PlayerBase.S.aliveBuildings, x => Assert.Equal(x.damageable.maxHp, x.damageable.curHp));
         for (int i = 0; i < 5; i++) GameManager.battleProfile.onLevelEnd(true);
         Assert.All(each, u => Assert.Equal(Max(u), Level(u.name)));   // and stop at their max
