@@ -96,6 +96,8 @@ public static class GameHost
         var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0 || a[0].StartsWith("#")) return !EngineHost.QuitRequested;
         float F(int i) => float.Parse(a[i], System.Globalization.CultureInfo.InvariantCulture);
+        // The touch a drag or release names by its number after the other arguments; -1 the first held.
+        int touch = a.Length > 1 && int.TryParse(a[a.Length - 1], out int n) && (a[0] == "release" || a.Length > 3) ? n : -1;
         switch (a[0])
         {
             case "wait": EngineHost.RunSeconds(F(1)); break;
@@ -110,9 +112,11 @@ public static class GameHost
             case "press": UICamera.SimulatePress(Find(a[1]), new Vector2(F(2), F(3))); EngineHost.RunFrames(1); break;
             case "drag":
                 // The device names the object under the finger, when the script says which it is.
-                if (a.Length > 3) UICamera.hoveredObject = Find(a[3]);
-                UICamera.SimulateDrag(new Vector2(F(1), F(2))); EngineHost.RunFrames(1); break;
-            case "release": UICamera.SimulateRelease(); EngineHost.RunFrames(1); break;
+                if (a.Length > (touch < 0 ? 3 : 4)) UICamera.hoveredObject = Find(a[3]);
+                UICamera.SimulateDrag(new Vector2(F(1), F(2)), touch); EngineHost.RunFrames(1); break;
+            case "release": UICamera.SimulateRelease(touch); EngineHost.RunFrames(1); break;
+            case "pause": EngineHost.SetPaused(true); break;
+            case "resume": EngineHost.SetPaused(false); EngineHost.RunFrames(1); break;
             case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineHost.RunFrames(1); break;
             case "screen": PrintScreen(output); break;
             case "quit": return false;
@@ -156,7 +160,8 @@ public static class GameHost
         for (int i = 0; i + 1 < args.Length; ++i)
             if (args[i] == "--data") data = args[i + 1];
             else if (args[i] == "--level") level = args[i + 1];
-        Start(data, level);
+        try { Start(data, level); }
+        catch (ArgumentException e) { Console.WriteLine(e.Message); return 1; }
         string line;
         bool running = true;
         while (running && (line = Console.ReadLine()) != null)

@@ -20,10 +20,11 @@ public class UICamera : MonoBehaviour
     public static int currentTouchID = -100;
     public static GameObject hoveredObject;
     static Dictionary<int, MouseOrTouch> mTouches = new Dictionary<int, MouseOrTouch>();
+    static List<int> held = new List<int>();   // the ids of the touches held, in press order
 
     void Awake()
     {
-        currentTouch = null; currentTouchID = -100; hoveredObject = null; mTouches.Clear();
+        currentTouch = null; currentTouchID = -100; hoveredObject = null; mTouches.Clear(); held.Clear();
     }
 
     public static MouseOrTouch GetTouch(int id)
@@ -47,11 +48,16 @@ public class UICamera : MonoBehaviour
         return col == null || col.enabled;
     }
 
+    // A new touch takes the lowest id that no held touch has.
+    static int FreeId() { int id = 0; while (held.Contains(id)) id++; return id; }
+
+    // The touch whose events go out next; a held touch stays current between its events.
+    static MouseOrTouch Use(int id) { currentTouchID = id; return currentTouch = GetTouch(id); }
+
     static MouseOrTouch Begin(GameObject go, Vector2 pos)
     {
         if (!Hittable(go)) { Debug.Log("UICamera: " + (go == null ? "nothing" : go.name) + " cannot be touched"); go = null; }
-        currentTouchID = 0;
-        var t = currentTouch = GetTouch(0);
+        var t = Use(FreeId());
         t.delta = Vector2.zero; t.pos = pos; t.pressed = go; t.dragged = null; t.dragStarted = false;
         hoveredObject = go;
         Notify(go, "OnPress", true);
@@ -70,29 +76,33 @@ public class UICamera : MonoBehaviour
         }
         else if (t.pressed != null && t.pressed == hoveredObject) Notify(t.pressed, "OnClick", null);
         t.pressed = t.dragged = null; t.dragStarted = false;
-        currentTouch = null; currentTouchID = -100; hoveredObject = null;
+        held.Remove(currentTouchID);
+        hoveredObject = null;
+        if (held.Count > 0) Use(held[0]); else { currentTouch = null; currentTouchID = -100; }
     }
 
-    // Press, release and click on go, all within one frame.
+    // Press, release and click on go, all within one frame, by a touch of its own.
     public static void SimulateTap(GameObject go)
     {
-        Begin(go, GetTouch(0).pos);
+        Begin(go, GetTouch(FreeId()).pos);
         End();
     }
 
-    // The finger goes down on go at a screen point.
+    // A finger goes down on go at a screen point; a finger already held stays down.
     public static void SimulatePress(GameObject go, Vector2 screenPos)
     {
         Begin(go, screenPos);
+        held.Add(currentTouchID);
         EngineHost.SetTouch(true, screenPos);
     }
 
-    // The held finger moves; the object under it stays the one named at the press.
-    public static void SimulateDrag(Vector2 screenPos)
+    // A held finger moves (touch: its id, -1 the first held); the object under it stays the one named at the press.
+    public static void SimulateDrag(Vector2 screenPos, int touch = -1)
     {
-        var t = currentTouch;
+        if (touch < 0 && held.Count > 0) touch = held[0];
         EngineHost.SetTouch(true, screenPos);
-        if (t == null) return;
+        if (!held.Contains(touch)) return;
+        var t = Use(touch);
         t.delta = screenPos - t.pos; t.pos = screenPos;
         if (!t.dragStarted && t.pressed != null)
         {
@@ -103,12 +113,14 @@ public class UICamera : MonoBehaviour
         Notify(t.dragged ?? t.pressed, "OnDrag", t.delta);
     }
 
-    // The finger lifts: OnPress(false), then OnDrop/OnDragEnd after a drag or OnClick otherwise.
-    public static void SimulateRelease()
+    // A held finger lifts (touch: its id, -1 the first held): OnPress(false), then OnDrop/OnDragEnd after a drag or
+    // OnClick otherwise.
+    public static void SimulateRelease(int touch = -1)
     {
-        Vector2 pos = currentTouch != null ? currentTouch.pos : GetTouch(0).pos;
-        End();
-        EngineHost.SetTouch(false, pos);
+        if (touch < 0) touch = held.Count > 0 ? held[0] : 0;
+        Vector2 pos = GetTouch(touch).pos;
+        if (held.Contains(touch)) { Use(touch); End(); }
+        EngineHost.SetTouch(held.Count > 0, pos);
     }
 }
 

@@ -26,6 +26,8 @@ public class BattleTests
 
     // The screen row over field depth z: the level camera looks straight down from y 45 with a 60° view, 720 px high.
     static int Row(float z) => (int)Math.Round(360 + z / (45 * MathF.Tan(30 * Mathf.Deg2Rad)) * 360);
+    // The screen column over field x (the camera is over x 5, 1280 px wide).
+    static int Col(float x) => Row(x - 5) + 280;
 
     // Holds a touch for a second over the foremost enemy's row (a single touch moves the turret there and fires).
     static void Hunt(GameWorld w)
@@ -86,6 +88,26 @@ public class BattleTests
         for (int i = 0; i < 10 && hits.Count == 0; i++) EngineHost.RunSeconds(1);
         Assert.Equal(depot.damageable.maxHp, hits.Single());                 // one touch takes all its hp
         Assert.DoesNotContain(depot, PlayerBase.S.aliveBuildings);
+    }
+
+    [Fact]
+    public void TwoFingersMoveTheTurretAndAimAndATapLeavesTheHeldTouch()
+    {
+        var w = Enter(0);
+        Play.Do("tap GameTutorialWindow/Continue");
+        var jeep = Spawn("jeep", 8);
+        // Left of the enemies' stop line the first finger moves the turret; the second, right of it, aims and fires
+        // at a point on the jeep's row, ahead of it.
+        Play.Do($"press GameWindow {Col(-28)} {Row(-10)}", "wait 0.2", $"press GameWindow {Col(10)} {Row(8)}");
+        for (int i = 0; i < 150 && w.enemyList.Contains(jeep); i++) Play.Do("wait 0.1");
+        Assert.DoesNotContain(jeep, w.enemyList);
+        Assert.Equal(-10, w.playerControl.transform.position.z, 1);
+        // A tap beside the held finger takes a touch of its own: the held one still moves the turret.
+        Play.Do("release 1", "tap GameWindow/WeaponSwitch", $"drag {Col(-28)} {Row(4)} 0", "wait 0.2");
+        Assert.Equal(1, w.playerControl.getCurrentTurret());
+        Assert.Equal(4, w.playerControl.transform.position.z, 1);
+        Play.Do("release");
+        Assert.Empty(w.touches);
     }
 
     static Enemy Spawn(string name, float z)
