@@ -5,8 +5,7 @@ using UnityEngine;
 /// showing or stopping it records and logs the state.
 /// </summary>
 public class AdMobSystem : MonoBehaviour {
-	public bool isInit { get; private set; }
-	public bool isShown { get; private set; }
+	bool isInit, isShown;
 
 	public void Init() { isInit = true; }
 

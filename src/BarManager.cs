@@ -3,14 +3,13 @@ using UnityEngine;
 
 /// <summary>
 /// Hp bars over buildings and enemies and the reload bar of the player's weapon (prefab core/BarManager).
-/// A bar is plain state: its item's getBarProgress() and getBarPosition(), refreshed every frame; nothing is drawn.
+/// A bar is plain state: its item's getBarProgress(), refreshed every frame; nothing is drawn.
 /// </summary>
 public class BarManager : MonoBehaviour {
 	public class Bar {
 		public IBarItem item;
 		public float value;
-		public Vector3 position;
-		public void refresh() { value = item.getBarProgress(); position = item.getBarPosition(); }
+		public void refresh() { value = item.getBarProgress(); }
 	}
 
 	public static BarManager S;

@@ -68,8 +68,12 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
     protected override void _onUpdate(float dt)
     {
         // The message counts down in game time, so pause holds it.
-        if (_messageTimer > 0 && (_messageTimer -= ttCore.GameTime.deltaTime) <= 0)
-            hideMessage();
+        if (_messageTimer > 0)
+        {
+            _messageTimer -= ttCore.GameTime.deltaTime;
+            if (_messageTimer <= 0)
+                hideMessage();
+        }
         _updateState();
     }
 

@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Plays the game's sounds and music, muted by the main menu toggles and paused while an ad shows.
-/// Holds what plays: the music theme, the looped sounds, the last one-shot sound.
+/// SoundDB holds no clips, so it keeps only the mute and pause state.
 /// </summary>
 public class SoundManager : MonoBehaviour {
 	public static SoundManager instance;
@@ -11,9 +10,6 @@ public class SoundManager : MonoBehaviour {
 	public bool muteSound { get; set; }
 	public bool muteMusic { get; set; }
 	public bool paused { get; private set; }
-	public AudioClip music { get; private set; }
-	public AudioClip lastSound { get; private set; }
-	public List<AudioClip> looped { get; } = new List<AudioClip>();
 
 	void Awake() { instance = this; }
 
@@ -27,17 +23,13 @@ public class SoundManager : MonoBehaviour {
 
 	void OnDestroy() { if (instance == this) instance = null; }
 
-	public void PlaySound(AudioClip clip) {
-		if (clip != null && !muteSound && !paused) lastSound = clip;
-	}
+	public void PlaySound(AudioClip clip) { }
 
-	public void PlayMusic(AudioClip clip) { music = clip; }
+	public void PlayMusic(AudioClip clip) { }
 
-	public void PlaySoundLooped(AudioClip clip) {
-		if (clip != null && !looped.Contains(clip)) looped.Add(clip);
-	}
+	public void PlaySoundLooped(AudioClip clip) { }
 
-	public void stopPlayingSound(AudioClip clip) { looped.Remove(clip); }
+	public void stopPlayingSound(AudioClip clip) { }
 
 	public void SetAudioPause(bool pause) { paused = pause; }
 }

@@ -11,6 +11,11 @@ using GameData;
 using GameData.Achievments;
 using GameData.Missions;
 using GameData.Upgrades;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Security;
+using ttCore;
 
 namespace Core {
 public class ProfileAchievment {
@@ -176,15 +181,6 @@ public class ProfileUpgrade {
   public string name;
   public int    level;
 }
-
-}
-
-namespace Core {
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using System.Security;
-using ttCore;
 
 // One save slot. The file is the XML the ObjectReader reads: <Profile class="Core.Profile"> with
 // one element per field (code _ field name); achievement checkers and data links are not saved

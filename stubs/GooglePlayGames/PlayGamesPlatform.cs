@@ -28,9 +28,8 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : ISocialPlatform
 	{
 		// Test hooks: steps sent per achievement (platform id after AddIdMapping), kept across Reset like a server's record;
-		// how often the achievements UI was asked for; set FailNextSignIn and the next sign-in is refused.
+		// set FailNextSignIn and the next sign-in is refused.
 		public static readonly Dictionary<string, int> Achievements = new Dictionary<string, int>();
-		public static int AchievementsUIShown;
 		public static bool FailNextSignIn;
 
 		static PlayGamesPlatform instance;
@@ -89,7 +88,6 @@ namespace GooglePlayGames
 
 		public void ShowAchievementsUI()
 		{
-			AchievementsUIShown++;
 			Debug.Log("GPGS: achievements UI shown");
 			foreach (string id in idMap.Values)
 			{

@@ -1,4 +1,4 @@
-// Stand-in for Unity Analytics: a custom event is logged (and kept in Sent for tests) and answered Ok.
+// Stand-in for Unity Analytics: a custom event is logged and answered Ok.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -7,14 +7,11 @@ namespace UnityEngine.Analytics
 
 	public static class Analytics
 	{
-		public static readonly List<string> Sent = new List<string>();
-
 		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
 			string line = customEventName;
 			if (eventData != null)
 				foreach (KeyValuePair<string, object> p in eventData) line += " " + p.Key + "=" + p.Value;
-			Sent.Add(line);
 			Debug.Log("Analytics: " + line);
 			return AnalyticsResult.Ok;
 		}

@@ -65,7 +65,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void WithoutTouchesTheEnemiesDestroyTheBase()
+    public void WithoutTouchesTheEnemiesDestroyTheBaseAndTheFailWindowRestarts()
     {
         Enter(0);
         Play.Do("tap GameTutorialWindow/Continue");
@@ -73,7 +73,13 @@ public class BattleTests
         Assert.Empty(PlayerBase.S.aliveBuildings);
         Assert.False(GlobalCtx.S.g_playerWin);
         Assert.Equal(PlayerBase.S.maxHP, GlobalCtx.S.g_baseTotalDamage);
-        Assert.NotEqual(WindowManager.Window.Game, Top);
+        Play.Do("wait 1");
+        Assert.Equal(WindowManager.Window.GameFailed, Top);
+        var screen = Play.Do("screen");
+        Assert.Contains("button GameFailedWindow(Clone)/Continue", screen);
+        Assert.Contains("button GameFailedWindow(Clone)/FreeCoins", screen);   // the ads stand-in is ready
+        Play.Do("tap GameFailedWindow/Restart", "wait 3", "tap GameTutorialWindow/Continue");   // the level's tutorial wave again
+        Assert.Equal(WindowManager.Window.Game, Top);
     }
 
     [Fact]

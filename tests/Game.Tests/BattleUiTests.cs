@@ -44,15 +44,11 @@ public class BattleUiTests
     }
 
     [Fact]
-    public void MessageShowsForItsTime()
+    public void TheLevelsMessageWaveShowsOnTheHudForItsTime()
     {
-        Battle();
-        var hud = GameManager.S.windowManager.getTopWindowAs<GameWindow>();
-        hud.showMessage("Hello", 2);
-        Assert.True(hud.isMessageVisible());
-        Assert.Contains("GameWindow(Clone)/Message: Hello", Play.Do("wait 1.5", "screen"));
-        Play.Do("wait 1");
-        Assert.False(hud.isMessageVisible());
+        Battle();   // level 1 opens with its message wave (3 s of game time; the level's tutorial held it)
+        Assert.Contains("GameWindow(Clone)/Message: " + LocDB.Get("#msg_level1"), Play.Do("screen"));
+        Assert.DoesNotContain("GameWindow(Clone)/Message:", Play.Do("wait 3", "screen"));
     }
 
     [Fact]
@@ -94,21 +90,6 @@ public class BattleUiTests
         return p.getAchievments().First(x => x.getName() == name).getNextLevelNumber();
     }
 
-    [Fact]
-    public void BaseLosingItsHpEndsInTheFailWindow()
-    {
-        Battle();
-        foreach (var b in PlayerBase.S.aliveBuildings.ToArray()) b.damageable.onDamage(b.damageable.maxHp);
-        Play.Do("wait 1");
-        Assert.Equal(WindowManager.Window.GameFailed, Top);
-        var screen = Play.Do("screen");
-        Assert.Contains("button GameFailedWindow(Clone)/Continue", screen);
-        Assert.Contains("button GameFailedWindow(Clone)/Restart", screen);
-        Assert.Contains("button GameFailedWindow(Clone)/FreeCoins", screen);   // the ads stand-in is ready
-        Play.Do("tap GameFailedWindow/Restart", "wait 3");
-        if (Top == WindowManager.Window.GameTutorial) Play.Do("tap GameTutorialWindow/Continue");   // the level's tutorial wave again
-        Assert.Equal(WindowManager.Window.Game, Top);
-    }
     [Fact]
     public void EnergyIsBoughtWithGoldOnlyBelowMax()
     {

@@ -9,7 +9,6 @@ using GameData;
 using GameData.Upgrades;
 using Level;
 using UnityEngine;
-using UnityEngine.Analytics;
 using Xunit;
 using W = UI.WindowManager.Window;
 
@@ -97,7 +96,7 @@ public class ChildModeAdsTests
         Assert.Equal(W.MainMenu, Top);
     }
 
-    static int Shows() => Analytics.Sent.Count(s => s.StartsWith("ShowAds") && s.EndsWith("rewardAds=False"));
+    static int Shows(Action play) => System.Text.RegularExpressions.Regex.Matches(Play.Log(play), "Analytics: ShowAds .*rewardAds=False").Count;
 
     static void LoseAndRestart()
     {
@@ -110,19 +109,16 @@ public class ChildModeAdsTests
     public void InterstitialEveryPeriodLevelEndsUntilAPurchase()
     {
         Enter(() => 0);
-        int n = Shows(), period = AdManager.S.autoShowPeriod;
-        for (int i = 1; i < period; i++) LoseAndRestart();
-        Assert.Equal(n, Shows());
-        LoseAndRestart();
-        Assert.Equal(n + 1, Shows());
+        int period = AdManager.S.autoShowPeriod;
+        Assert.Equal(0, Shows(() => { for (int i = 1; i < period; i++) LoseAndRestart(); }));
+        Assert.Equal(1, Shows(LoseAndRestart));
 
         Play.Do("tap GameWindow/Pause", "tap GamePauseWindow/Leave", "wait 3", "tap IntermissionWindow/MoneyPanel/Bank", "wait 0.1");
         Store.InAppStore.ConfirmNextPurchase();
         Play.Do("tap BankWindow/gold_pack/Buy", "wait 0.1", "tap BankWindow/Close");
         Assert.True(P.hasSpentRealMoney());
         ToBattle();
-        for (int i = 0; i < period; i++) LoseAndRestart();
-        Assert.Equal(n + 1, Shows());
+        Assert.Equal(0, Shows(() => { for (int i = 0; i < period; i++) LoseAndRestart(); }));
     }
 
     [Fact]

@@ -54,10 +54,8 @@ public class CloudTests
 
         Launch(dir);
         Assert.False(GameManager.S.gpgsManager.Authenticated);
-        int shown = PlayGamesPlatform.AchievementsUIShown;
-        Play.Do("tap MainMenuWindow/Achievements");
+        Assert.Contains("GPGS: achievements UI shown", Play.Log(() => Play.Do("tap MainMenuWindow/Achievements")));
         Assert.True(GameManager.S.gpgsManager.Authenticated);
-        Assert.Equal(shown + 1, PlayGamesPlatform.AchievementsUIShown);
         Assert.Equal(0, PlayerPrefs.GetInt("GpgsSkipConnect", 1));
     }
 
@@ -78,12 +76,7 @@ public class CloudTests
     public void RemindersScheduledOnLeavingAndCancelledOnReturn()
     {
         Launch();
-        var log = new System.IO.StringWriter();
-        var stdout = System.Console.Out;
-        System.Console.SetOut(log);
-        try { EngineHost.SetPaused(true); EngineHost.SetPaused(false); }
-        finally { System.Console.SetOut(stdout); }
-        string s = log.ToString();
+        string s = Play.Log(() => Play.Do("pause", "resume"));
         Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(s, "scheduleLocalNotification").Count);
         Assert.True(s.LastIndexOf("cancelAllLocalNotifications") > s.LastIndexOf("scheduleLocalNotification"));
     }

@@ -22,4 +22,15 @@ static class Play
         foreach (var c in commands) GameHost.Execute(c, output);
         return output.ToString();
     }
+
+    // What the game and the stand-ins print while the action runs.
+    public static string Log(Action action)
+    {
+        var log = new StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(stdout); }
+        return log.ToString();
+    }
 }
