@@ -54,6 +54,9 @@ public class UICamera : MonoBehaviour
     // The touch whose events go out next; a held touch stays current between its events.
     static MouseOrTouch Use(int id) { currentTouchID = id; return currentTouch = GetTouch(id); }
 
+    // The touch a drag or release names: its id, or for -1 the first held (0 when none is).
+    static int Named(int touch) { return touch >= 0 ? touch : held.Count > 0 ? held[0] : 0; }
+
     static MouseOrTouch Begin(GameObject go, Vector2 pos)
     {
         if (!Hittable(go)) { Debug.Log("UICamera: " + (go == null ? "nothing" : go.name) + " cannot be touched"); go = null; }
@@ -99,7 +102,7 @@ public class UICamera : MonoBehaviour
     // A held finger moves (touch: its id, -1 the first held); the object under it stays the one named at the press.
     public static void SimulateDrag(Vector2 screenPos, int touch = -1)
     {
-        if (touch < 0 && held.Count > 0) touch = held[0];
+        touch = Named(touch);
         EngineHost.SetTouch(true, screenPos);
         if (!held.Contains(touch)) return;
         var t = Use(touch);
@@ -117,7 +120,7 @@ public class UICamera : MonoBehaviour
     // OnClick otherwise.
     public static void SimulateRelease(int touch = -1)
     {
-        if (touch < 0) touch = held.Count > 0 ? held[0] : 0;
+        touch = Named(touch);
         Vector2 pos = GetTouch(touch).pos;
         if (held.Contains(touch)) { Use(touch); End(); }
         EngineHost.SetTouch(held.Count > 0, pos);
