@@ -40,9 +40,10 @@ public class AdManager : MonoBehaviour
 		}
 		S = this;
 		adSystems = GetComponentsInChildren<AdSystemBase>();
-		// Restored so the auto-show period carries across sessions; OnDestroy flushes it with
-		// PlayerPrefs.Save.
+		// Restored so the auto-show and reward periods carry across sessions; OnDestroy flushes them
+		// with PlayerPrefs.Save.
 		autoShowCounter = PlayerPrefs.GetInt(AUTOSHOWCOUNTER_ID, 0);
+		rewardShowCounter = PlayerPrefs.GetInt(REWARDSHOWCOUNTER_ID, 0);
 		Init();
 	}
 
@@ -65,6 +66,9 @@ public class AdManager : MonoBehaviour
 
 	void OnDestroy() 
 	{
+		// A duplicate that Awake refused leaves the live manager and its banner alone.
+		if(S != this)
+			return;
 		adMobSystem.Stop();
 		S = null;
 		PlayerPrefs.Save();
@@ -132,8 +136,9 @@ public class AdManager : MonoBehaviour
 	public bool TryRewardReady()
 	{
 		// With period 3 calls give 1, 2, 0; if nothing is ready at 0 the counter becomes 2, so the
-		// next call tries again.
+		// next call tries again, and nothing ready is never reported as ready.
 		++rewardShowCounter;
+		bool ready = true;
 
 		if(rewardShowCounter >= rewardPeriod)
 		{
@@ -144,12 +149,13 @@ public class AdManager : MonoBehaviour
 		if(rewardShowCounter == 0 && !rewardRotator.IsReady())
 		{
 			rewardShowCounter = rewardPeriod - 1;
+			ready = false;
 		}
 
 		Debug.Log("AD: try reward counter: " + rewardShowCounter + " / " + rewardPeriod);
 		PlayerPrefs.SetInt(REWARDSHOWCOUNTER_ID, rewardShowCounter);
 
-		return rewardShowCounter == 0;
+		return ready && rewardShowCounter == 0;
 	}
 
 	public string GetStatusString()

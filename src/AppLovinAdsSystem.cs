@@ -52,7 +52,7 @@ public class AppLovinAdsSystem : AdSystemBase
             // onReward should be invoked by REWARDAPPROVEDINFO event
             char[] splitter = {'|'};     
             string[] args = ev.Split(splitter);
-            double amount = double.Parse(args[1]);
+            double amount = double.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture);
             string currency = args[2];
             Debug.Log("AD: AppLovin reward amount: " + amount + " currency: " + currency);
             // The reward is granted here on the approval event, not when ShowRewarded is called.

@@ -103,7 +103,7 @@ internal class EquipmentWindow : BaseWindow
             UpgradeData[] w = prof.getCurrentWeapons();
             // With two gun slots, 1-index is the other slot (0↔1). Matching icons make the two
             // weapons swap instead of duplicating.
-            if( w[1-index].icon == data.icon )
+            if( w[1-index] != null && w[1-index].icon == data.icon )
             {
                 prof.setCurrentWeapon(1-index, w[index]);
             }

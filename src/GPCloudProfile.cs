@@ -100,7 +100,9 @@ public class GPCloudProfile {
 
 		Action<SavedGameRequestStatus, ISavedGameMetadata> callback = (status, game) => {
 			Debug.Log(string.Format("CLOUD: write profile: '{0}' result: {1}", profileName, status.ToString()));
-			
+
+			// Reopened and reread only once the commit has completed.
+			OpenAndLoadFromCloud();
 			resultCallback.Invoke(status == SavedGameRequestStatus.Success);
 		};
 		
@@ -112,8 +114,6 @@ public class GPCloudProfile {
 
 		// The commit is asynchronous, and resultCallback runs from its callback.
 		savedGameClient.CommitUpdate(currentGame, update, profileData, callback);
-
-		OpenAndLoadFromCloud();
 	}
 	
 	void ReadFromCloud(Action<byte[]> onReadedProfile) {

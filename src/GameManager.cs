@@ -165,7 +165,7 @@ public class GameManager : MonoBehaviour {
 			string txtID = (reminderSufix == 1) ? "#push_reminder" : String.Format("#push_reminder{0}", reminderSufix);
 			string reminderText = LocDB.Get(txtID);
 
-			common.NotificationManager.scheduleNotification (2 + i, LocDB.Get ("#push_message_title"), LocDB.Get (reminderText), (int)(date - DateTime.Now).TotalSeconds, common.NotificationManager.RepeatUnit.Week);
+			common.NotificationManager.scheduleNotification (2 + i, LocDB.Get ("#push_message_title"), reminderText, (int)(date - DateTime.Now).TotalSeconds, common.NotificationManager.RepeatUnit.Week);
 		}
 
 		_notificationsSent = true;

@@ -222,6 +222,7 @@ internal class IntermissionWindow : BaseWindow
         if (GameData.Data.globals.turretTreeUnlock <= GameManager.menuProfile.getCurrentLevel())
         {
             tabs[(int) TabIndex.actions].active = false;
+            tabs[(int) TabIndex.guns].blocked = false;
             tabs[(int) TabIndex.guns].active = true;
             tabs[(int) TabIndex.buildings].active = false;
         }

@@ -14,6 +14,7 @@ class MenuButton : MonoBehaviour {
 	string _toggleAnimON;
 	string _toggleAnimOFF;
 	bool _toggleIsON = true;
+	bool _passingClick;
 	public bool ToggleON {
 		get {
 			return _toggleIsON;
@@ -46,6 +47,10 @@ class MenuButton : MonoBehaviour {
 			_textView = txt.gameObject.GetComponent<MeshRenderer>();
 		}
 		_uiItem.OnClick += delegate {
+			// The click passed on by doClick is for the item's other listeners, not this button.
+			if (_passingClick) {
+				return;
+			}
 			if (toggleButton) {
 				_toggleIsON = !_toggleIsON;
 				if (_animator != null) {
@@ -87,7 +92,9 @@ class MenuButton : MonoBehaviour {
 			OnClick(this);
 		} else {
 			// With no listener the click is passed on to the tk2d item instead.
+			_passingClick = true;
 			_uiItem.SimulateClick();
+			_passingClick = false;
 		}
 	}
 

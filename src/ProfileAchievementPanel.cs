@@ -172,7 +172,7 @@ class ProfileAchievementPanel : MonoBehaviour
                 {
                     Debug.LogException(e);
                 }
-                if (turret == null)
+                if (turret != null)
                 {
                     labelDescription.text += "+" + lvl.addDamage + " " + _addDamage;
                 }

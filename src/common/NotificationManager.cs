@@ -34,7 +34,7 @@ namespace common
         public static void scheduleNotification(int id, string caption, string text, int timeSeconds, RepeatUnit repeat)
         {
             Debug.Log("Scheduling notification " + caption);
-            var jc = new AndroidJavaClass("com.calvotro.common.NotificationActivity");
+            using var jc = new AndroidJavaClass("com.calvotro.common.NotificationActivity");
             int repeatSeconds = 0;
             switch (repeat)
             {
@@ -52,7 +52,7 @@ namespace common
 
         public static void cancelAllNotifications()
         {
-            var jc = new AndroidJavaClass("com.calvotro.common.NotificationActivity");
+            using var jc = new AndroidJavaClass("com.calvotro.common.NotificationActivity");
             jc.CallStatic("cancelAllLocalNotifications", (int)10);
         }
     }

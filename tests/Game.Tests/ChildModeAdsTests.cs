@@ -144,6 +144,42 @@ public class ChildModeAdsTests
     }
 
     [Fact]
+    public void RewardAdsAnswerOnlyWhenReadyAndSurviveADuplicateManager()
+    {
+        Enter(() => 0);
+        var live = AdManager.S;
+        // AppLovin's approval with a fractional amount, on a device whose locale writes 2,5.
+        var applovin = live.GetComponentInChildren<AppLovinAdsSystem>();
+        bool rewarded = false;
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        try
+        {
+            applovin.ShowRewarded(ok => rewarded = ok);
+            applovin.gameObject.SendMessage("onAppLovinEventReceived", "REWARDAPPROVEDINFO|2.5|coins");
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.True(rewarded);
+
+        // A second manager is refused; destroying it leaves the live one.
+        var dup = new GameObject("AdManager2");
+        dup.SetActive(false);
+        dup.AddComponent<AdManager>().adMobSystem = dup.AddComponent<AdMobSystem>();
+        dup.SetActive(true);
+        UnityEngine.Object.Destroy(dup);
+        Play.Do("wait 0.1");
+        Assert.Same(live, AdManager.S);
+
+        // With no ad ready, the loss screen offers none.
+        foreach (var s in live.GetComponentsInChildren<AdSystemBase>()) UnityEngine.Object.Destroy(s);
+        Play.Do("wait 0.1");
+        GameWorld.S.instantLose();
+        var screen = Play.Do("wait 1", "screen");
+        Assert.Equal(W.GameFailed, Top);
+        Assert.DoesNotContain("GameFailedWindow(Clone)/FreeCoins", screen);
+    }
+
+    [Fact]
     public void TestRunPlaysTheNamedLevelAtOnce()
     {
         GameHost.Start(Path.Combine(Path.GetTempPath(), "td-test-" + Guid.NewGuid().ToString("N")), "level_02");

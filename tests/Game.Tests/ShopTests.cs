@@ -116,6 +116,10 @@ public class ShopTests
         // A gun dropped on a building slot is ignored.
         Drag("EquipmentWindow/Guns/Item1/EquipmentItem", "EquipmentWindow/Buildings/Slot3/EquipmentSlot");
         Assert.Equal(new[] { "depot", "barracks", "" }, P.usedBuildings);
+        // A gun dropped on one gun slot while the other is empty takes its slot.
+        P.usedWeapons[0] = "";
+        Drag("EquipmentWindow/Guns/Item1/EquipmentItem", "EquipmentWindow/Guns/Slot2/EquipmentSlot");
+        Assert.Equal(new[] { "", "minigun" }, P.usedWeapons);
         Drag("EquipmentWindow/Guns/Item2/EquipmentItem", "EquipmentWindow/Guns/Slot1/EquipmentSlot");
         Assert.Equal(new[] { "cannon", "minigun" }, P.usedWeapons);
         Assert.Contains("<s>depot</s>\n\t\t<s>barracks</s>", File.ReadAllText(Path.Combine(dir, "profile0.xml")).Replace("\r", ""));
