@@ -48,12 +48,13 @@ class BaseBuilding : MonoBehaviour, IBarItem
 	}
 	
 	bool _onLifeEnded(DamageableObject obj) {
-        // onBeforeKill runs before the player base is told the building died.
-        if (this._building != null) this._building.onBeforeKill();
 		// A building with no logic attached counts as a temporary house. It is deactivated rather
 		// than destroyed.
 		var isTempHouse = this._building == null;
+		// The player base is told the building died before onBeforeKill, so a base HP change made
+		// there is shared among the buildings still standing.
 		playerBase.onBuildingDead(this, isTempHouse);
+        if (this._building != null) this._building.onBeforeKill();
 		if (this.explosionPrefab != null){
 			this._damageable.spawnExplosion(this.explosionPrefab, explosionScale);
 		}

@@ -28,6 +28,11 @@ class BulletTesla : BulletBase {
 		}
 	}
 	
+	void OnDestroy() {
+		// The line object lives under the game world, not under the bullet.
+		if (this._lr != null) Destroy(this._lr.gameObject);
+	}
+
 	override protected void _onUpdate(float dt) {
 		// After the first hit the bullet is inactive, and each expiry of the timer makes one jump.
 		if (!_isActive && this._timer > 0) {

@@ -348,7 +348,9 @@ public class Enemy: MonoBehaviour, IPoolObject, IAIObject, IBarItem {
   public void onBeforeUnlock () {
     if (!builtinTurret) {
       for (int i = 0, count = _turrets.Count; i < count; i++) {
-        _turrets[i].kill ();
+        // A weapon without a ref point has no turret.
+        if (_turrets[i] != null)
+          _turrets[i].kill ();
       }
     }
     _turrets.Clear();

@@ -34,7 +34,7 @@ public class ParticleAttractor : MonoBehaviour {
 			particles[i].remainingLifetime=0;
 			}
 		}
-		p.SetParticles(particles, particles.Length);
+		p.SetParticles(particles, particleCount);
 	}
 	}
 }

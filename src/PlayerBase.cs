@@ -122,13 +122,18 @@ class PlayerBase: MonoBehaviour{
 		if(_aliveBuildings.Count > 0){
 			int bCount = _aliveBuildings.Count;
 			// Adding 1 makes the shares cover maxHP despite integer division, and the last
-			// building takes the remainder: maxHP 100 over 3 buildings gives 34, 34, 32.
+			// building takes the remainder: maxHP 100 over 3 buildings gives 34, 34, 32. The damage
+			// taken stays: curHP is shared the same way, so the buildings together hold curHP.
 			int bHp = this.maxHP/bCount + 1;
 			int bTotalHp = this.maxHP;
+			int bCurHp = this.curHP/bCount + 1;
+			int bTotalCurHp = this.curHP;
 
 			for(int i = 0, cnt = _aliveBuildings.Count; i < cnt; i++){
 				_aliveBuildings[i].init(Math.Min(bHp, bTotalHp), 0, this);
+				_aliveBuildings[i].damageable.healHp(Math.Min(bCurHp, bTotalCurHp) - Math.Min(bHp, bTotalHp));
 				bTotalHp -= bHp;
+				bTotalCurHp -= bCurHp;
 			}
 			baseShield.setVisible(false, true);
 

@@ -51,6 +51,11 @@ public class TurretShield : MonoBehaviour, IDamageable{
 		_updateShieldSize();
 	}
 
+	void OnDestroy() {
+		if (GameWorld.S != null)
+			GameWorld.S.modifiers.onShieldChanged -= _updateValues;
+	}
+
 	public GameObject getOnDamageFX () {
 		return damageFX;
 	}

@@ -44,7 +44,8 @@ namespace Game {
                 int z = gridIndex / gridX + 1;
                 // The jitter is at most a tenth of the smaller step, so a mine never drifts into a
                 // neighbouring cell.
-                Vector3 randomOffset = UnityEngine.Random.insideUnitCircle * Mathf.Min(mineStepX, mineStepZ) * 0.1f;
+                Vector2 circle = UnityEngine.Random.insideUnitCircle * Mathf.Min(mineStepX, mineStepZ) * 0.1f;
+                Vector3 randomOffset = new Vector3(circle.x, 0, circle.y);
                 Vector3 pos = minPos + new Vector3(x * mineStepX, 0, z * mineStepZ) + randomOffset;
 
                 grid[gridIndex] = GameData.MineGrid.Mine;

@@ -24,13 +24,14 @@ namespace Game
         }
         
         /// <summary>
-        /// Only regeneration is stopped here; the added hit points and the change notification are
-        /// left as they are.
+        /// The added hit points and their regeneration go with the building.
         /// </summary>
         protected override void _onBeforeKill() {
             var mod = GameWorld.S.modifiers;
+            mod.baseHpAdd = 0;
             mod.baseHpRestoreSpeed = 0.0f;
             mod.baseHpRestoreAmount = 0.0f;
+            mod.doBaseHpChanged(false);
         }
     }
 }

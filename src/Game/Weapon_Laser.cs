@@ -190,7 +190,9 @@ namespace Game
 					return hit.point;
 				}
 				// A collider on the enemy layer without an Enemy ends the beam at the activeSize
-				// bounds and clears the target.
+				// bounds and clears the target. From inside the bounds the distance is negative, so
+				// the backward ray gives the point ahead.
+				ray = new Ray(firePos, -forward);
 				float dist;
 				GameWorld.S.activeSize.IntersectRay(ray, out dist);
 				_target = null;

@@ -72,6 +72,12 @@ namespace Level {
         {
           // enemy
           CmdEnemyWave wave = new CmdEnemyWave((GameData.WaveData)d, _commandCtx);
+          // A wave with no enemy list spawns nothing and needs no pools.
+          if (wave.enemy == null)
+          {
+            _waves[iw] = wave;
+            continue;
+          }
           string prefab = wave.enemy.prefab;
           int count = wave.getEnemySpawnCount();
           if (!string.IsNullOrEmpty(prefab))

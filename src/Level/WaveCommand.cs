@@ -261,11 +261,14 @@ namespace Level {
       // spawn
       for (int i = 0; i < _spawnOrder.Length; i++)
       {
-        // Each enemy left is spawned and given a negative damage value at once.
+        // Each enemy left, and only those, is spawned and given a negative damage value at once.
+        if (_spawnOrder[i] == EMPTY_POS)
+          continue;
         Enemy enemy = spawnEnemy(ctx, _unit, new Vector2((int)_spawnPosition, 0));
         if (enemy != null)
           enemy.damageable.onDamage(-1, GameData.DamageType.None);
         _spawnOrder[i] = EMPTY_POS;
+        _count--;
       }
     }
   }

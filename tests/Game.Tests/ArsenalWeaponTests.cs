@@ -136,6 +136,11 @@ public class ArsenalWeaponTests
         Assert.True(house.gameObject.activeSelf);
         Assert.Contains(house, B.aliveBuildings);
         Assert.Equal((B.maxHP, B.maxHP), (B.curHP, B.aliveBuildings.Sum(x => x.damageable.curHp)));
+        // The hit-point generator destroyed after a hit: its 50 go, and the buildings left hold the base's HP.
+        BaseBuilding Slot(string name) => B.aliveBuildings.First(x => x.transform.parent.name == name);
+        Slot("energy_gen").damageable.onDamage(10);
+        Slot("hp_gen").damageable.onDamage(-1);
+        Assert.Equal((100, B.curHP), (B.maxHP, B.aliveBuildings.Sum(x => x.damageable.curHp)));
         var shield = w.playerControl.GetComponentInChildren<TurretShield>();
         Assert.Equal(8, shield.transform.localScale.z);
         shield.onDamage(40);

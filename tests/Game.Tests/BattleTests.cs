@@ -178,7 +178,8 @@ public class BattleTests
         Assert.Equal(area.min.z, low.Min(p => p.z));
         Assert.Equal(area.max.z, CmdEnemyWave.getSpawnPlaces(4, 1, "Line", jeep, ctx).Max(p => p.z));
 
-        var wave = new CmdEnemyWave(new WaveData { power = 50, pattern = "Line", randomEnemies = new[] { "jeep" }, fixedPlace = 0 }, ctx);
+        var data = new WaveData { power = 50, pattern = "Line", randomEnemies = new[] { "jeep" }, fixedPlace = 0 };
+        var wave = new CmdEnemyWave(data, ctx);
         Assert.Equal(5, wave.getEnemySpawnCount());
         Assert.False(wave.update(0.1f, ctx));
         Assert.Equal((2, 3), (w.enemyList.Count, wave.getEnemyLeftCount()));
@@ -189,5 +190,15 @@ public class BattleTests
         Assert.Equal(2, wave.getEnemyLeftCount());
         Assert.True(wave.update(15f / jeep.speed, ctx));
         Assert.Equal((0, 5), (wave.getEnemyLeftCount(), w.enemyList.Count));
+
+        // Finished at once after three of five spawns: only the two left are spawned, and killed.
+        var killed = new System.Collections.Generic.List<Enemy>();
+        w.onEnemyKilled += killed.Add;
+        var rest = new CmdEnemyWave(data, ctx);
+        rest.update(0.1f, ctx);
+        Assert.Equal(2, rest.getEnemyLeftCount());
+        ctx.maxVisibleEnemies = 0;
+        rest.instantFinish(ctx);
+        Assert.Equal((2, 0), (killed.Count, rest.getEnemyLeftCount()));
     }
 }

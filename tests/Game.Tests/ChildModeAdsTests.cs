@@ -177,6 +177,11 @@ public class ChildModeAdsTests
         var screen = Play.Do("wait 1", "screen");
         Assert.Equal(W.GameFailed, Top);
         Assert.DoesNotContain("GameFailedWindow(Clone)/FreeCoins", screen);
+
+        // The ads debug overlay on a screen smaller than its size each way is not scaled.
+        Screen.width = 640; Screen.height = 360;
+        try { Assert.Equal(1f, GameManager.SetGUIScale(live.debugSize.x, live.debugSize.y)); }
+        finally { Screen.width = 1280; Screen.height = 720; }
     }
 
     [Fact]
