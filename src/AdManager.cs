@@ -136,7 +136,7 @@ public class AdManager : MonoBehaviour
 	public bool TryRewardReady()
 	{
 		// With period 3 calls give 1, 2, 0; if nothing is ready at 0 the counter becomes 2, so the
-		// next call tries again, and nothing ready is never reported as ready.
+		// next call tries again; a call that finds nothing ready reports false.
 		++rewardShowCounter;
 		bool ready = true;
 

@@ -432,8 +432,8 @@ class GameWorld : MonoBehaviour
 	public void cacheBullet(string bulletName, int count)
 	{
 		Debug.Log("Cache bullets: " + bulletName + " count: " + count);		
-        // Counts bullets of every type already under the pool root, inactive ones too. Only the room left under the
-        // limit is reserved, and nothing when the pool is already full.
+        // Counts bullets of every type already under the pool root, inactive ones too. Only the room
+        // left under the limit is reserved, and nothing when the pool is already full.
         int numBullets = pool.Root.GetComponentsInChildren<BulletBase>(true).Count();
         int bulletsLimit = 60;
         if (numBullets + count > bulletsLimit)
