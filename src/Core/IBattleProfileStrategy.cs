@@ -12,8 +12,8 @@ namespace Core
         string[] usedWeapons { get; }
         string[] usedBuildings { get; }
 
-        void changeGold(int g_goldBonus);
-        void changeSilver(int g_silverBonus);
+        void changeGold(int delta);
+        void changeSilver(int delta);
         int getGold();
         int getSilver();
         ExtraUpgrade getExUpgrade();

@@ -68,8 +68,6 @@ namespace Core
 				string migratedProfilePath = localProfilePath + ".local";
 				string migratedExProfilePath = localProfilePath + ".external";
 
-				// Always false here because the check above already skipped existing local files.
-				bool localExists = File.Exists (localProfilePath);
 				bool externalExists = File.Exists (externalProfilePath);
 				bool migratedExists = File.Exists (migratedProfilePath) || File.Exists (migratedExProfilePath);
 

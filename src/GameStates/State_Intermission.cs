@@ -11,13 +11,12 @@ namespace GameStates
     {
       rewardDay = 0;
       daysInGame = 0;
-      Core.ProfileManager p = GameManager.S.profiles;
-      Core.Profile pf = p.getCurrent();
-      if (pf != null)
+      Core.Profile profile = GameManager.S.profiles.getCurrent();
+      if (profile != null)
       {
         // Recording the visit here means the reward day is taken once per activation.
-        rewardDay = pf.DoVisitToday();
-        daysInGame = pf.GetDaysInGame();
+        rewardDay = profile.DoVisitToday();
+        daysInGame = profile.GetDaysInGame();
       }
     }
 

@@ -44,13 +44,11 @@ namespace Level {
       reader.register(new GameData.Serializer_Image());
       reader.register(new GameData.Serializer_Reference());
       reader.register(new GameData.Serializer_Sound());
-      object obj = reader.read("data/levels/" + level.name);
-      return (GameData.LevelData)obj;
+      return (GameData.LevelData)reader.read("data/levels/" + level.name);
     }
     void _init(GameData.LevelDesc level, GameData.LevelData data)
     {
-      IBattleProfileStrategy bp = GameManager.battleProfile;
-      GameData.DifficultyData diff = bp.getDifficulty();
+      GameData.DifficultyData diff = GameManager.battleProfile.getDifficulty();
       // Floor of 0.01 keeps the wave power from reaching zero or below.
       _commandCtx.powerMult = Mathf.Max(0.01f, level.powerMult * diff.spawnK);
       _commandCtx.maxVisibleEnemies = data.maxVisible;
@@ -91,13 +89,13 @@ namespace Level {
           // turret/bullet
           foreach (GameData.WeaponData w in wave.enemy.weapons)
           {
-            string prefab1 = w.view;
-            if (!string.IsNullOrEmpty(prefab1))
+            string turretPrefab = w.view;
+            if (!string.IsNullOrEmpty(turretPrefab))
             {
-              if (sbTurrets.ContainsKey(prefab1))
-                sbTurrets[prefab1] += count;
+              if (sbTurrets.ContainsKey(turretPrefab))
+                sbTurrets[turretPrefab] += count;
               else
-                sbTurrets.Add(prefab1, count);
+                sbTurrets.Add(turretPrefab, count);
             }
 
             GameData.Upgrades.UpgradedData ud = w.getData();
@@ -165,11 +163,11 @@ namespace Level {
       if (_canSkipTime)
       {
         // Idle only counts while there are no enemies and no message on screen.
-        bool b = (GlobalCtx.S.g_enemyCount > 0);
-        if (!b)
-          b = _commandCtx.hud.isMessageVisible();
+        bool busy = (GlobalCtx.S.g_enemyCount > 0);
+        if (!busy)
+          busy = _commandCtx.hud.isMessageVisible();
 
-        if (!b)
+        if (!busy)
         {
           _noEnemyTime += dt;
           if (_noEnemyTime >= NO_ENEMY_MAX_TIME)

@@ -127,11 +127,10 @@ namespace Level {
 
       // create pattern
       GameData.SpawnPatternType type = (GameData.SpawnPatternType)System.Enum.Parse(typeof(GameData.SpawnPatternType), pattern);
-      GameData.SpawnPattern pattern_ = GameData.Data.patterns[(int)type];
+      GameData.SpawnPattern spawnPattern = GameData.Data.patterns[(int)type];
 
-      Vector3[] temp = new Vector3[count];
-      Bounds ms = GameWorld.S.enemyMovingArea;
-      float msz = ms.size.z;
+      Vector3[] places = new Vector3[count];
+      Bounds movingArea = GameWorld.S.enemyMovingArea;
       float shiftX = 0;
       int index = 0;
       Bounds bb = new Bounds();
@@ -139,12 +138,12 @@ namespace Level {
       while (count > 0)
       {
         // A copy is cut short when fewer enemies are left than the pattern has points.
-        int n = Math.Min(count, pattern_.positions.Length);
+        int n = Math.Min(count, spawnPattern.positions.Length);
         for (int i = 0; i < n; i++)
         {
-          Vector3 pt = pattern_.positions[i];
+          Vector3 pt = spawnPattern.positions[i];
           pt.x += shiftX;
-          temp[index] = pt;
+          places[index] = pt;
           if (bFirst)
             { bb.center = pt; bFirst = false; }
           else
@@ -153,7 +152,7 @@ namespace Level {
         }
         count -= n;
         // The 15-unit gap keeps the copies apart along X.
-        shiftX += pattern_.bounds.size.x + 15.0f;
+        shiftX += spawnPattern.bounds.size.x + Core.GameConstants.patternDistance;
       }
 
       // shift
@@ -161,18 +160,18 @@ namespace Level {
         positionK = ctx.getRandSpawnK();
       // Free room in Z; e.g. area depth 40 and pattern depth 10 with K 0.5 shift by 15 plus the
       // offset that moves the pattern's min Z onto the area's min Z.
-      float dZ = msz - bb.size.z;
+      float dZ = movingArea.size.z - bb.size.z;
       float shiftZ = 0;
       // When the pattern is as deep as the area or deeper, no Z shift is applied.
       if (dZ > 0)
       {
         dZ *= positionK;
-        float bbShiftZ = ms.min.z - bb.min.z;
+        float bbShiftZ = movingArea.min.z - bb.min.z;
         shiftZ = dZ + bbShiftZ;
       }
-      for (int i = 0, end = temp.Length; i < end; i++)
-        temp[i].z += shiftZ;
-      return temp;
+      for (int i = 0, end = places.Length; i < end; i++)
+        places[i].z += shiftZ;
+      return places;
     }
 
     // ***** WaveCommand implementation *****
@@ -236,12 +235,11 @@ namespace Level {
       if (ctx.maxVisibleEnemies > 0 && GlobalCtx.S.g_enemyCount >= ctx.maxVisibleEnemies)
         return null;
 
-      float sx = GameWorld.S.enemySpawnX;
       GameData.EnemyData enemy = enemyType.get<GameData.EnemyData>();
       GameObject go = GameWorld.S.pool.lockObj("enemy/" + enemy.prefab);
       go.transform.parent = GameWorld.S.enemies.transform;
       Enemy ownEnemy = go.GetComponent<Enemy>();
-      ownEnemy.beginAction(new Vector3(sx, 0.1f, pt.z), enemy);
+      ownEnemy.beginAction(new Vector3(GameWorld.S.enemySpawnX, 0.1f, pt.z), enemy);
       return ownEnemy;
     }
     public override int getEnemySpawnCount()

@@ -31,10 +31,10 @@ namespace Core.BattleProfile
         public string[] usedWeapons { get { return profile.usedWeapons; } }
         public string[] usedBuildings { get { return profile.usedBuildings; } }
 
-        public void changeGold(int g_goldBonus)
-        { profile.changeGold(g_goldBonus); }
-        public void changeSilver(int g_silverBonus)
-        { profile.changeSilver(g_silverBonus); }
+        public void changeGold(int delta)
+        { profile.changeGold(delta); }
+        public void changeSilver(int delta)
+        { profile.changeSilver(delta); }
         public bool checkAchievments()
         { return false; }
         public UpgradeData[] getCurrentWeapons()
