@@ -4,11 +4,11 @@ using  GameData.Upgrades;
 namespace Game
 {
 	class Ability_Defence: IAbilityApplier, IAbility{
-		public void apply (AbilityData data, GameData.Upgrades.UpgradedData p)
+		public void apply (AbilityData data, GameData.Upgrades.UpgradedData uData)
 		{
 			// Activating again replaces the remaining invulnerability time rather than adding to
 			// it.
-			PlayerBase.S.setInvulnerable(p.duration);
+			PlayerBase.S.setInvulnerable(uData.duration);
 
 			var d = (AbilityDefenceData)data;
 			AudioClipExtension.Play(SoundDB.sound.getSound(d.useSound));

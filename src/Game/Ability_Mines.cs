@@ -8,7 +8,7 @@ namespace Game {
     /// </summary>
     class Ability_Mines : IAbilityApplier {
 
-        public void apply(GameData.AbilityData data, GameData.Upgrades.UpgradedData p) {
+        public void apply(GameData.AbilityData data, GameData.Upgrades.UpgradedData uData) {
             var abilityData = (GameData.AbilityMinesData)data;
 
             var grid = GameWorld.S.mineGrid;
@@ -27,10 +27,10 @@ namespace Game {
 
             // Capped by the free cell count, so a full grid places nothing and the loop below
             // never runs.
-            int minesToSet = Math.Min(p.count, GameWorld.S.mineGridEmptyCount);
+            int minesToSet = Math.Min(uData.count, GameWorld.S.mineGridEmptyCount);
             // Range with int bounds excludes the maximum, so this is 0 to minesToSet - 1; mines up
             // to and including this index are explosive, the rest freezing.
-            int freezeIndex = UnityEngine.Random.Range(0, minesToSet);
+            int lastExplosiveIndex = UnityEngine.Random.Range(0, minesToSet);
             for (int i = 0; i < minesToSet; i++) {
                 int gridIndex = GetNextFreeSpace(5);
                 if (gridIndex == -1) {
@@ -53,14 +53,14 @@ namespace Game {
 
                 GameObject mineObj;
                 MineBase mine;
-                if (i <= freezeIndex) {
+                if (i <= lastExplosiveIndex) {
                     mineObj = GameWorld.S.pool.lockObj(GlobalPrefabs.S.mineFX.mineExplosive);
                     mine = mineObj.GetComponent<MineExplosive>();
-                    ((MineExplosive)mine).setExplosiveMine(p.radius, p.damage);
+                    ((MineExplosive)mine).setExplosiveMine(uData.radius, uData.damage);
                 } else {
                     mineObj = GameWorld.S.pool.lockObj(GlobalPrefabs.S.mineFX.mineFreezing);
                     mine = mineObj.GetComponent<MineFreezing>();
-                    ((MineFreezing)mine).setFreezingMine(p.radius, p.duration);
+                    ((MineFreezing)mine).setFreezingMine(uData.radius, uData.duration);
                 }
 
                 // Frees the cell again when the mine dies so later casts can reuse it and the

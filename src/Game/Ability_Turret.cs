@@ -6,12 +6,12 @@ namespace Game {
     /// </summary>
     class Ability_Turret : IAbilityApplier {
 
-        public void apply(GameData.AbilityData data, GameData.Upgrades.UpgradedData p) {
+        public void apply(GameData.AbilityData data, GameData.Upgrades.UpgradedData uData) {
             var abilityData = (GameData.AbilityTurretData)data;
 
             SoundDB.sound.overpower_on_01.Play();
 
-            GameWorld.S.modifiers.setTurretPowerUp(abilityData.damageMultiplier, abilityData.fireRateMultiplier, p.duration);
+            GameWorld.S.modifiers.setTurretPowerUp(abilityData.damageMultiplier, abilityData.fireRateMultiplier, uData.duration);
         }
     }
 }

@@ -13,9 +13,9 @@ namespace Game
         public T getData<T>() where T : GameData.BuildingData {
             return (T)_data;
         }
-        private GameData.Upgrades.UpgradedData _gameData;
+        private GameData.Upgrades.UpgradedData _upgradedData;
         public GameData.Upgrades.UpgradedData getUpgradedData() {
-            return _gameData;
+            return _upgradedData;
         }
 
         public static Building attachBuildingLogic(BaseBuilding view, GameData.BuildingData data, GameData.Upgrades.UpgradedData changedData) {
@@ -45,7 +45,7 @@ namespace Game
         void init(BaseBuilding view, GameData.BuildingData data, GameData.Upgrades.UpgradedData changedData) {
             _view = view;
             _data = data;
-            _gameData = changedData;
+            _upgradedData = changedData;
             _onInit();
         }
         protected abstract void _onInit();

@@ -7,10 +7,10 @@ namespace Game {
     /// </summary>
     class Building_ActionsSpeedUp : Building {
         protected override void _onInit() {
-            var gameData = getUpgradedData();
+            var upgradedData = getUpgradedData();
             var mod = GameWorld.S.modifiers;
-            mod.actionCooldown = gameData.duration;
-            mod.mulSilverReward = gameData.amount;
+            mod.actionCooldown = upgradedData.duration;
+            mod.mulSilverReward = upgradedData.amount;
         }
 
         protected override void _onUpdate(float dt) {

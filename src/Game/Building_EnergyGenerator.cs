@@ -9,12 +9,12 @@ namespace Game
     {
         protected override void _onInit() {
             var buildingData = getData<GameData.Building_EnergyGenerator>();
-            var gameData = getUpgradedData();
+            var upgradedData = getUpgradedData();
 
             var mod = GameWorld.S.modifiers;
-            mod.energyAdd = gameData.energy;
+            mod.energyAdd = upgradedData.energy;
             mod.energyRestoreSpeed = buildingData.restoreSpeed_time;
-            mod.energyRestoreAmount = gameData.amount;
+            mod.energyRestoreAmount = upgradedData.amount;
             // The flag says whether the bonus is being added or removed.
             mod.doEnergyChanged(true);
         }

@@ -11,12 +11,12 @@ namespace Game
     {
         protected override void _onInit() {
             var buildingData = getData<GameData.Building_HitPointsGenerator>();
-            var gameData = getUpgradedData();
+            var upgradedData = getUpgradedData();
 
             var mod = GameWorld.S.modifiers;
-            mod.baseHpAdd = gameData.hp;
+            mod.baseHpAdd = upgradedData.hp;
             mod.baseHpRestoreSpeed = buildingData.restoreSpeed_time;
-            mod.baseHpRestoreAmount = gameData.amount;
+            mod.baseHpRestoreAmount = upgradedData.amount;
             mod.doBaseHpChanged(true);
         }
 

@@ -8,11 +8,11 @@ namespace Game
     class Building_ShieldGenerator : Building
     {
         protected override void _onInit() {
-            var gameData = getUpgradedData();
+            var upgradedData = getUpgradedData();
 
             var mod = GameWorld.S.modifiers;
-            mod.turretShieldHp = gameData.shieldHp;
-            mod.turretShieldSize = gameData.amount;
+            mod.turretShieldHp = upgradedData.shieldHp;
+            mod.turretShieldSize = upgradedData.amount;
             mod.doShieldChanged(true);
         }
 

@@ -10,7 +10,7 @@ namespace Game {
 		protected abstract void _makeShoot();
 
 		protected GameData.WeaponData _data;
-		GameData.Upgrades.UpgradedData _gameData;
+		GameData.Upgrades.UpgradedData _upgradedData;
 		/// <summary>
 		/// Starts below zero so the first periodic effect plays on the first update.
 		/// </summary>
@@ -34,7 +34,7 @@ namespace Game {
 
 		public virtual void OnSwitchOff() {}
 
-		public GameData.Upgrades.UpgradedData getUpgradedData() { return _gameData; }
+		public GameData.Upgrades.UpgradedData getUpgradedData() { return _upgradedData; }
 		public float damageMult { get { return _useDamageMult ? GameWorld.S.modifiers.damageMult : 1; } }
 		public float fireRateMult { get { return _useDamageMult ? GameWorld.S.modifiers.fireRateMult : 1; } }
 
@@ -45,18 +45,18 @@ namespace Game {
 		/// parameterless constructor. Any failure is logged, then rethrown with the class name.
 		/// </summary>
 		public static Weapon createWeapon(WeaponView view, GameData.WeaponData data, GameData.Upgrades.UpgradedData changedData, bool playerTurret) {
-			var W_classname = "Game." + data.GetType().Name;
+			var className = "Game." + data.GetType().Name;
 			try
 			{
-				var nClass = System.Type.GetType(W_classname);
-				var W = System.Activator.CreateInstance(nClass) as Weapon;
-				W.init(view, data, changedData, playerTurret);
-				return W;
+				var classType = System.Type.GetType(className);
+				var weapon = System.Activator.CreateInstance(classType) as Weapon;
+				weapon.init(view, data, changedData, playerTurret);
+				return weapon;
 			}
 			catch (System.Exception e)
 			{
 				Debug.LogException(e);
-				throw new System.Exception("Cannot create weapon class '" + W_classname + "'", e);
+				throw new System.Exception("Cannot create weapon class '" + className + "'", e);
 			}
 		}
 
@@ -70,11 +70,11 @@ namespace Game {
 			}
 			_view = view;
 			_data = data;
-			_gameData = changedData;
+			_upgradedData = changedData;
 			_disableRotate = false;
 			// Fire rate is shots per minute: 120 gives 0.5 s between shots. Zero or less means no
 			// reload wait.
-			_reloadTime = _gameData.fireRate > 0 ? (60f / _gameData.fireRate) : 0;
+			_reloadTime = _upgradedData.fireRate > 0 ? (60f / _upgradedData.fireRate) : 0;
 			_reloadTimer = 0;
 			_reloaded = true;
 			_view.init();

@@ -43,7 +43,7 @@ namespace Game
 			var dist = -beamwidth / 2;
 			for (int i = 0; i < number; i++)
 			{
-				var obj = UnityEngine.GameObject.Instantiate(_laserPrefab) as GameObject;
+				var obj = UnityEngine.GameObject.Instantiate(_laserPrefab);
 				GameWorld.S.gameObject.addChildResetPRS(obj);
 				_lr[i] = obj.GetComponent<LineRenderer>();
 				obj.SetActive(false);
@@ -69,9 +69,9 @@ namespace Game
 		/// The loopSound flag makes repeated start or stop calls harmless, so the looped sound
 		/// never stacks and is stopped only once.
 		/// </summary>
-		void SetLoopSound(bool flag)
+		void SetLoopSound(bool play)
 		{
-			if (flag)
+			if (play)
 			{
 				if (!loopSound)
 				{
@@ -174,7 +174,7 @@ namespace Game
 					}
 
 					// A new drain effect is instantiated on each target for every shot.
-					var obj = UnityEngine.GameObject.Instantiate(_drainEffect) as GameObject;
+					var obj = UnityEngine.GameObject.Instantiate(_drainEffect);
 					enemy.gameObject.addChildResetPRS(obj);
 				}
 			}

@@ -15,7 +15,7 @@ namespace Game
 		float _curDamage;
 		float _gatheredDamage;
 		Enemy _damageForTarget;
-		int _denominator;
+		int _damageAcceleration;
 		bool loopSound;
 
 		protected override bool alwaysReloaded { get { return true; } }
@@ -27,13 +27,13 @@ namespace Game
 
 			_minDamage = data.minDamage;
 			_maxDamage = ud.damage;
-			_denominator = ud.fireAcceleration;
+			_damageAcceleration = ud.fireAcceleration;
 
 			_curDamage = _minDamage;
 
 			_laserPrefab = Resources.Load ("bullet/" + ud.bullet) as GameObject;
 
-			var obj = UnityEngine.GameObject.Instantiate(_laserPrefab) as GameObject;
+			var obj = UnityEngine.GameObject.Instantiate(_laserPrefab);
 			GameWorld.S.gameObject.addChildResetPRS(obj);
 			_lr = obj.GetComponent<LineRenderer>();
 			obj.SetActive(false);
@@ -93,7 +93,7 @@ namespace Game
 			var maxDamage = (int)(_maxDamage * damageMult);
 			// Damage per second grows by fireAcceleration up to the multiplied max. Example: min
 			// 10, acceleration 20 and max 50 give 30 after 1 s and 50 after 2 s.
-			_curDamage += _denominator * dt;
+			_curDamage += _damageAcceleration * dt;
 			_curDamage = Mathf.Min(_curDamage, maxDamage);
 
 			// A new target starts with zero carried fraction, so leftover damage never lands on a
@@ -145,9 +145,9 @@ namespace Game
 			_lr.SetPosition(1, hitPoint);
 		}
 
-		void SetLoopSound(bool flag)
+		void SetLoopSound(bool play)
 		{
-			if (flag)
+			if (play)
 			{
 				if (!loopSound)
 				{

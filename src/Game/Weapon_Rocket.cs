@@ -75,10 +75,10 @@ namespace Game
 				// floor(id/2). Example: angle 5 gives -5° for id 3 and +10° for id 4.
 				if (Math.IEEERemainder(_view.currentShootID, 2) != 0)
 				{
-					obj.transform.rotation = firePos.rotation * Quaternion.AngleAxis(-dispAngle * Mathf.Floor(_view.currentShootID / 2), new Vector3(0, 1, 0));
+					obj.transform.rotation = firePos.rotation * Quaternion.AngleAxis(-dispAngle * Mathf.Floor(_view.currentShootID / 2), Vector3.up);
 				}
 				else {
-					obj.transform.rotation = firePos.rotation * Quaternion.AngleAxis(dispAngle * Mathf.Floor(_view.currentShootID / 2), new Vector3(0, 1, 0));
+					obj.transform.rotation = firePos.rotation * Quaternion.AngleAxis(dispAngle * Mathf.Floor(_view.currentShootID / 2), Vector3.up);
 				}
 			}
 			obj.SetActive(true);

@@ -20,17 +20,16 @@ namespace GameData
 		{
 			// applier must name a class in the Game namespace. Any failure is logged and rethrown
 			// with that name. A type that is not T gives null instead.
-			var ts = "Game."+applier;
+			var className = "Game."+applier;
 			try
 			{
-				var type = System.Type.GetType(ts);
-				var res = Activator.CreateInstance(type) as T;
-				return res;
+				var type = System.Type.GetType(className);
+				return Activator.CreateInstance(type) as T;
 			}
 			catch (Exception e)
 			{
 				UnityEngine.Debug.LogException(e);
-				throw new Exception("Cannot create ability applier class '" + ts + "'", e);
+				throw new Exception("Cannot create ability applier class '" + className + "'", e);
 			}
 		}
 	}

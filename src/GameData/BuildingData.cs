@@ -19,8 +19,7 @@ namespace GameData
 		/// </summary>
 		public override UpgradedData getData(ExtraUpgrade ex)
 		{
-			var uData = weapon.getData();
-			return uData;
+			return weapon.getData();
 		}
 		
 	}

@@ -15,8 +15,7 @@ namespace GameData
         {
             // The extra upgrades are ignored; all values come from the weapon. This throws if
             // weapon is null.
-            UpgradedData data  = weapon.getData();
-            return data;
+            return weapon.getData();
         }
     }
 

@@ -53,7 +53,7 @@ namespace common
         public static void cancelAllNotifications()
         {
             using var jc = new AndroidJavaClass("com.calvotro.common.NotificationActivity");
-            jc.CallStatic("cancelAllLocalNotifications", (int)10);
+            jc.CallStatic("cancelAllLocalNotifications", 10);
         }
     }
 }

@@ -159,9 +159,9 @@ namespace GameData.Upgrades
 
         public override string getMoneyType(int level)
         {
-            // Out of range falls back to Silver, the same value as MONEY_SILVER.
+            // Out of range falls back to Silver.
             if (levels == null || level <= 0 || level > levels.Length)
-                return "Silver";
+                return Data.MONEY_SILVER;
 
             if (level > levels.Length)
                 return levels[levels.Length - 1].money;
