@@ -112,22 +112,21 @@ public class AbilityItem : ControlPlacement
         }
     }
 
-    void _onAbilityUsed(AbilityData _data, GameData.Upgrades.UpgradedData _uData)
+    void _onAbilityUsed(AbilityData data, GameData.Upgrades.UpgradedData uData)
     {
         Debug.Log("Ability USED: " + name);
         var m = GameWorld.S.modifiers;
         // A positive actionCooldown scales the base cooldown, e.g. 10 s × 0.5 gives 5 s. The 0.01
         // floor keeps the timer positive, so Update always counts it down and resets it.
         if(m.actionCooldown > 0)
-            _cooldownTimer = Mathf.Max(0.01f, _data.cooldown * m.actionCooldown);
+            _cooldownTimer = Mathf.Max(0.01f, data.cooldown * m.actionCooldown);
         else
-            _cooldownTimer = Mathf.Max(0.01f, _data.cooldown);
+            _cooldownTimer = Mathf.Max(0.01f, data.cooldown);
         _progress.fillAmount = 1;
 
-        var pb = PlayerBase.S;
-        pb.spentEnergy(_uData.energy);
+        PlayerBase.S.spentEnergy(uData.energy);
 
-        GameWorld.S.doOnAbilityUsed(_data);
+        GameWorld.S.doOnAbilityUsed(data);
         _updateState();
     }
 	
@@ -159,12 +158,12 @@ public class AbilityItem : ControlPlacement
 
         Debug.Log("Ability DRAG start: " + name);
 
-        var obj = GameWorld.S.pool.lockObj("target_aim/"+areaData.view);
-        GameWorld.S.transform.addChildResetPRS(obj);
+        var aimObj = GameWorld.S.pool.lockObj("target_aim/"+areaData.view);
+        GameWorld.S.transform.addChildResetPRS(aimObj);
 
-        var pointer = obj.GetExistingComponent<TargetPointer>();
+        var pointer = aimObj.GetExistingComponent<TargetPointer>();
 
-        var applier = (IAreaAbilityApplier)_data.createApplier<IAreaAbilityApplier>();
+        var applier = _data.createApplier<IAreaAbilityApplier>();
 
         // Energy and cooldown are charged through the _onAbilityUsed callback handed to the
         // pointer, not here.

@@ -75,21 +75,21 @@ public class AdManager : MonoBehaviour
 	}
 
 	// включение/выключение авторекалмы
-	public void EnableAutoShow(bool flag)
+	public void EnableAutoShow(bool enable)
 	{
-		enabledAutoShow = flag;
-		Debug.Log("AD: Setting autoshow banner to: " + flag);
+		enabledAutoShow = enable;
+		Debug.Log("AD: Setting autoshow banner to: " + enable);
 	}
 
 	bool ShowBanner()
 	{
-		bool flag = false;
+		bool shown = false;
 		// IsReady must run first: it picks the system Show uses, otherwise Show returns false.
 		if(bannerRotator.IsReady())
 		{
-			flag = bannerRotator.Show();
+			shown = bannerRotator.Show();
 		}
-		return flag;
+		return shown;
 	}
 
 	public void ShowAdMobBanner()
@@ -241,14 +241,14 @@ public class AdManager : MonoBehaviour
 	{
 		// Larger of the global bonus and rewardAmmount, e.g. 50 and 100 give 100; the bonus is 0
 		// without GlobalCtx.S.
-		int bounusAdd = (GlobalCtx.S ? GlobalCtx.S.g_silverBonusAdd : 0);
+		int reward = (GlobalCtx.S ? GlobalCtx.S.g_silverBonusAdd : 0);
 
-		if(bounusAdd < rewardAmmount)
+		if(reward < rewardAmmount)
 		{
-			bounusAdd = rewardAmmount;
+			reward = rewardAmmount;
 		}
 
-		return bounusAdd;
+		return reward;
 	}
 
 	public static bool IsAdsShowing()

@@ -57,8 +57,7 @@ public class AdRotator
 			if(sys == prioritySystem)
 				continue;
 			
-			bool res = IsReady(sys);
-			if(res)
+			if(IsReady(sys))
 			{
 				// nextIndex moves past the found system, e.g. with 3 systems a hit at index 2 sets
 				// it to 0, so the next search starts there.

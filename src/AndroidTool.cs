@@ -11,13 +11,13 @@ public static class AndroidTool
         string result = Application.persistentDataPath;
         try
         {
-            using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                using (AndroidJavaObject androidJavaObject = ((AndroidJavaClass)androidJavaClass).GetStatic<AndroidJavaObject>("currentActivity"))
+                using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
                     // getCanonicalPath resolves links, so the text can differ from
                     // persistentDataPath even for the same folder.
-                    result = androidJavaObject.Call<AndroidJavaObject>("getFilesDir", new object[0]).Call<string>("getCanonicalPath", new object[0]);
+                    result = activity.Call<AndroidJavaObject>("getFilesDir", new object[0]).Call<string>("getCanonicalPath", new object[0]);
                 }
             }
         }
@@ -33,14 +33,14 @@ public static class AndroidTool
         string result = Application.persistentDataPath;
         try
         {
-            using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                using (AndroidJavaObject androidJavaObject = ((AndroidJavaClass)androidJavaClass).GetStatic<AndroidJavaObject>("currentActivity"))
+                using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
                     // A null type asks for the app's root external folder. When external storage
                     // is unavailable the call yields null, the next call throws, and the fallback
                     // is kept.
-                    result = androidJavaObject.Call<AndroidJavaObject>("getExternalFilesDir", new object[1] { null }).Call<string>("getCanonicalPath", new object[0]);
+                    result = activity.Call<AndroidJavaObject>("getExternalFilesDir", new object[1] { null }).Call<string>("getCanonicalPath", new object[0]);
                 }
             }
         }

@@ -27,10 +27,9 @@ public class AspectCameraFixer : MonoBehaviour
     float refAspect = GetAspect(referenceWidth, referenceHeight);
     float refFov = cam.fieldOfView;
     float curAspect = cam.aspect;
-    float curRef = GetAspect(targetWidth, targetHeight);
+    float targetAspect = GetAspect(targetWidth, targetHeight);
 
-    float lerp = Mathf.InverseLerp(curRef, refAspect, curAspect);
-    float fov = Mathf.Lerp(targetFov, refFov, lerp);
-    cam.fieldOfView = fov;
+    float lerp = Mathf.InverseLerp(targetAspect, refAspect, curAspect);
+    cam.fieldOfView = Mathf.Lerp(targetFov, refFov, lerp);
   }
 }

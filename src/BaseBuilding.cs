@@ -38,8 +38,8 @@ class BaseBuilding : MonoBehaviour, IBarItem
 		return GameManager.battleProfile.IsChildMode ? 0 : damage;
 	}
 	
-	public void init(int hp, int armor, PlayerBase b) {
-		this.playerBase = b;
+	public void init(int hp, int armor, PlayerBase playerBase) {
+		this.playerBase = playerBase;
 		this._damageable.setupHp(hp, armor);
 	}
 	

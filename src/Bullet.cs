@@ -61,12 +61,12 @@ class Bullet : BulletBase {
 	
 
 	override protected void _onTriggerEnter(Collider c) {
-		var component = c.gameObject.GetComponent<Enemy>();
-		if (component != null) {
+		var enemy = c.gameObject.GetComponent<Enemy>();
+		if (enemy != null) {
 			// Only visible enemies are hit, and only on the matching layer unless _layer is None.
 			// DamageType.None bullets hit only non-enemies, and other bullets ignore non-enemies.
-			if (!component.IsRenderVisible()) return;
-			if (component != null && _layer != GameData.LayerType.None && _layer != component.data.layerType) return;
+			if (!enemy.IsRenderVisible()) return;
+			if (enemy != null && _layer != GameData.LayerType.None && _layer != enemy.data.layerType) return;
 			if (_weaponType == GameData.DamageType.None) return;
 		} else if (_weaponType != GameData.DamageType.None) return;
 		
@@ -95,8 +95,7 @@ class Bullet : BulletBase {
 			} else {
 				int deal = db.onDamage(_curDamage, _weaponType);
 				if (overrideFx != null) {
-					var pos = this.transform.position;
-					GameWorld.S.spawnExplosion (overrideFx, pos, _hitScale);
+					GameWorld.S.spawnExplosion (overrideFx, this.transform.position, _hitScale);
 				}
 				if (deal > 0 && this._piercing) {
 					// piercing - reduce damage

@@ -19,7 +19,7 @@ class BulletTesla : BulletBase {
 	override protected void _onAwake() {
 		// Each bullet instantiates its own line object and parents it to the game world.
 		var originResource = (GameObject)Resources.Load("bullet/tesla_lightning");
-		var go = GameObject.Instantiate( originResource ) as GameObject;
+		var go = GameObject.Instantiate( originResource );
 		if (go != null) {
 			GameWorld.S.gameObject.addChildResetPRS(go);
 			this._lr = go.GetComponent<LineRenderer>();
@@ -78,10 +78,10 @@ class BulletTesla : BulletBase {
 		this.kill();
 	}
 	override protected void _onTriggerEnter(Collider c) {
-		var component = c.gameObject.GetComponent<Enemy>();
-		if (component != null) {
-			if (!component.IsRenderVisible()) return;
-			_damageTarget( component );
+		var enemy = c.gameObject.GetComponent<Enemy>();
+		if (enemy != null) {
+			if (!enemy.IsRenderVisible()) return;
+			_damageTarget( enemy );
 			// spawn hit effect
 			if (_hitFxPrefab != null) {
 				var pos = (gameObject.transform.position + c.transform.position) * 0.5f;

@@ -49,9 +49,9 @@ public class ChartboostAdsSystem : AdSystemBase
     /// Caching requested before the SDK was ready is replayed here once; the flags are cleared
     /// afterwards so a later initialization does not cache again.
     /// </summary>
-    private void didInitialize(bool obj)
+    private void didInitialize(bool status)
     {
-        Debug.Log("AD: Chartboost: didInitialize: " + obj);
+        Debug.Log("AD: Chartboost: didInitialize: " + status);
 
         if (pendingCacheBanner) CacheBanner();
         if (pendingCacheReward) CacheReward();
@@ -83,9 +83,9 @@ public class ChartboostAdsSystem : AdSystemBase
     /// <summary>
     /// The reward amount is only logged; any completion grants the reward.
     /// </summary>
-    private void didCompleteRewardedVideo(CBLocation arg1, int arg2)
+    private void didCompleteRewardedVideo(CBLocation location, int reward)
     {
-        Debug.Log("AD: Chartboost: didCompleteRewardedVideo reward: " + arg2);
+        Debug.Log("AD: Chartboost: didCompleteRewardedVideo reward: " + reward);
         OnRewardOk();
     }
 
