@@ -16,7 +16,7 @@ public class Enemy: MonoBehaviour, IPoolObject, IAIObject, IBarItem {
   public float explosionScale = 1;
   public float explosionCraterScale = 5f;
 
-  Quaternion _cursor;
+  Quaternion _moveRotation;
   GameData.EnemyData _data;
   private List<ChildTurret> _turrets = new List<ChildTurret>();
   private ttCore.EnvelopeF _speed = new ttCore.EnvelopeF();
@@ -257,9 +257,9 @@ public class Enemy: MonoBehaviour, IPoolObject, IAIObject, IBarItem {
       }
       // Обновляем позицию
       Vector3 pos = transform.localPosition;
-      // A built-in turret turns the whole object, so the move heading is kept in _cursor rather
+      // A built-in turret turns the whole object, so the move heading is kept in _moveRotation rather
       // than in the transform.
-      pos += (!builtinTurret ? transform.right :  _cursor * Vector3.right) * curSpeed * dt;
+      pos += (!builtinTurret ? transform.right :  _moveRotation * Vector3.right) * curSpeed * dt;
 
       Bounds sizes = GameWorld.S.activeSize;
       // Leaving the active area kills the enemy through the normal death path.
@@ -374,7 +374,7 @@ public class Enemy: MonoBehaviour, IPoolObject, IAIObject, IBarItem {
   }
   void _updateDirection(){
     if (builtinTurret) {
-      _cursor = Quaternion.AngleAxis(_angle.getDeg(), Vector3.up);
+      _moveRotation = Quaternion.AngleAxis(_angle.getDeg(), Vector3.up);
     } else {
       transform.localRotation = Quaternion.AngleAxis(_angle.getDeg(), Vector3.up);
     }

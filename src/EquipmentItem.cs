@@ -66,12 +66,12 @@ class EquipmentItem : MonoBehaviour
         // A shared drag sprite is reused. It copies the visible icon's texture and carries this
         // item, which EquipmentSlot.onDragDrop expects as an EquipmentItem.
         var dragSprite = UIDragDropRoot.root.GetExistingComponent<DragDropItem>("dragSprite");
-        var enabledImage = pEnabled.GetComponent<UITexture>("icon");
+        var iconImage = pEnabled.GetComponent<UITexture>("icon");
         if (_isUsed)
-            enabledImage = pUsed.GetComponent<UITexture>("icon");
+            iconImage = pUsed.GetComponent<UITexture>("icon");
         var sprite = dragSprite.GetExistingComponent<UITexture>();
 
-        sprite.mainTexture = enabledImage.mainTexture;
+        sprite.mainTexture = iconImage.mainTexture;
         sprite.MakePixelPerfect();
 
         dragSprite.init(transform, this);

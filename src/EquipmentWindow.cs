@@ -71,7 +71,7 @@ internal class EquipmentWindow : BaseWindow
             // Three building slots are assumed. If the dropped item, matched by icon, already sits
             // in another slot, that slot takes this slot's old item, so no building is listed
             // twice. E.g. [A,B,C] with C dropped on slot 0 gives [C,B,A].
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < Core.GameConstants.maxBuildingSlots; ++i)
             {
                 if (i != index && u[i] != null && u[i].icon == data.icon)
                 {

@@ -106,14 +106,14 @@ public class GPGSManager
 		{
 			// A failed attempt sets the skip flag so later unforced calls stop prompting. A forced
 			// attempt always clears it, even when it fails.
-			bool m_SkiipNext = !success;
+			bool skipNext = !success;
 			if (forceConnection)
 			{
-				m_SkiipNext = false;
+				skipNext = false;
 			}
 
-			PlayerPrefs.SetInt(GPGS_SKIP_CONNECT, m_SkiipNext ? 1 : 0);
-			Debug.Log("GPGS connect result: " + success + " ForceFlag: " + forceConnection + " NextSkip: " + m_SkiipNext);
+			PlayerPrefs.SetInt(GPGS_SKIP_CONNECT, skipNext ? 1 : 0);
+			Debug.Log("GPGS connect result: " + success + " ForceFlag: " + forceConnection + " NextSkip: " + skipNext);
 
 			// Cleared before onAuthenticationEnded fires, so handlers can call Authenticate again.
 			mAuthenticating = false;
@@ -204,7 +204,7 @@ public class GPGSManager
 	/// <summary>
 	/// Slots stay null until a sign-in succeeds. Indices must be 0 to 2.
 	/// </summary>
-	GPCloudProfile[] profiles = new GPCloudProfile[3];
+	GPCloudProfile[] profiles = new GPCloudProfile[Core.ProfileManager.NUM_PROFILES];
 
 	private void InitProfileClouds()
 	{

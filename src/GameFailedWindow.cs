@@ -58,18 +58,17 @@ internal class GameFailedWindow : BaseWindow
 
         // The advert offer appears only if a rewarded ad is ready now. Otherwise the button and
         // message stay hidden.
-        var flag = AdManager.S.TryRewardReady();
-        ShowRewardControl(flag);
+        ShowRewardControl(AdManager.S.TryRewardReady());
     }
 
     /// <summary>
     /// скрывает/показывает контрол на просмотр рекламы для выдачи премии
     /// </summary>
-    private void ShowRewardControl(bool flag)
+    private void ShowRewardControl(bool visible)
     {
-        freeCoinsBtn.obj.gameObject.SetActive(flag);
-        freeCoinsMsg.SetActive(flag);
-        if (flag)
+        freeCoinsBtn.obj.gameObject.SetActive(visible);
+        freeCoinsMsg.SetActive(visible);
+        if (visible)
         {
             freeCointsCount.text = AdManager.S.GetCurrentReward().ToString();
         }

@@ -98,7 +98,7 @@ public class GameManager : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		_notificationsSent = false;
 		common.NotificationManager.start();
 		common.NotificationManager.cancelAllNotifications();
@@ -107,9 +107,9 @@ public class GameManager : MonoBehaviour {
 		AdManager.S.OnShowAds += OnShowAds;
 	}
 
-	void OnShowAds(bool flag) 
+	void OnShowAds(bool isShowing) 
 	{
-		SoundManager.instance.SetAudioPause(flag);
+		SoundManager.instance.SetAudioPause(isShowing);
 	}
 
 	public void UpdateMoneySpendStatus() {
@@ -273,16 +273,16 @@ public class GameManager : MonoBehaviour {
 
 	//-----------------------------------------------------------------------------------------
 	public static void AnalitycsEvent(string eventName, params object[] args) {
-		int	pc = args.Length & 0xFE;
-		int	cc = pc / 2;
-		if(cc > 10) {
+		int	argCount = args.Length & 0xFE;
+		int	pairCount = argCount / 2;
+		if(pairCount > 10) {
 			Debug.LogWarning("Max allowed agumetns pairs - 10");
-			pc = 20;
-			cc = pc / 2;
+			argCount = 20;
+			pairCount = argCount / 2;
 		}
 
-		Dictionary<string, object>	param = new Dictionary<string, object>(cc);
-		for(int i = 0; i < cc; ++i) {
+		Dictionary<string, object>	param = new Dictionary<string, object>(pairCount);
+		for(int i = 0; i < pairCount; ++i) {
 			int index = i * 2;
 			string key = args[index] as string;
 			if(string.IsNullOrEmpty(key)) {

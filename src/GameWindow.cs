@@ -110,18 +110,18 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
 
 	private void _updateState()
 	{
-		PlayerBase b = PlayerBase.S;
+		PlayerBase playerBase = PlayerBase.S;
         var prof = GameManager.battleProfile;
-        if (b == null || prof == null)
+        if (playerBase == null || prof == null)
             return;
 
         Level.LevelPlayer lvl = GameWorld.S.levelPlayer;
 
         // Bars take 0..1 fractions. E.g. 300 of 400 HP is 0.75, and minBasePercent 50 puts the
         // marker at 0.5. Progress is the share of enemies gone: 4 left of 10 gives 0.6.
-        barHealth.value = ((float)b.curHP)/((float)b.maxHP);
+        barHealth.value = ((float)playerBase.curHP)/((float)playerBase.maxHP);
         baseHealthMarker.value = lvl.getReward().minBasePercent/100f;
-        barEnergy.value = ((float)b.curEnergy)/((float)b.maxEnergy);
+        barEnergy.value = ((float)playerBase.curEnergy)/((float)playerBase.maxEnergy);
         barProgress.value = 1 - ((float)lvl.getEnemiesLeft())/((float)lvl.getEnemiesMax());
 
         // Once health drops below the marker, the base reward is lost. Nothing here sets the flag
@@ -134,7 +134,7 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
 
         // Energy can be bought only when below max and gold covers the cost. onEnergyAdd checks
         // the gold again itself before spending.
-        btEnergy.isEnabled = b.curEnergy < b.maxEnergy && prof.getGold() >= b.energyRestoreCost;
+        btEnergy.isEnabled = playerBase.curEnergy < playerBase.maxEnergy && prof.getGold() >= playerBase.energyRestoreCost;
 
         // The active weapon shows its used icon and the other weapon its free icon, so each pair
         // is always opposite.
@@ -209,7 +209,7 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
 
         UpgradeData[] currUpgrades = prof.getCurrentWeapons();
         // Exactly two current weapons are expected; any other count logs an error.
-        if (currUpgrades.Length == 2)
+        if (currUpgrades.Length == GameConstants.maxWeaponSlots)
         {
             _item1 = currUpgrades[0];
             _item2 = currUpgrades[1];
@@ -234,24 +234,24 @@ internal class GameWindow : BaseWindow, UI.IGameHUD
 
     public void onEnergyAdd()
 	{
-		PlayerBase b = PlayerBase.S;
+		PlayerBase playerBase = PlayerBase.S;
 	    var prof = GameManager.battleProfile;
-		if (b == null || prof == null)
+		if (playerBase == null || prof == null)
 			return;
 
         // Gold is checked here too, not only through the button state.
-        if (prof.getGold() < b.energyRestoreCost)
+        if (prof.getGold() < playerBase.energyRestoreCost)
 			return;
 
-		b.restoreEnergy();
-        prof.changeGold(-b.energyRestoreCost);
+		playerBase.restoreEnergy();
+        prof.changeGold(-playerBase.energyRestoreCost);
         prof.save();
     }
 
 	//подсказка
     public void showMessage(string message, float seconds = 3)
     {
-        // The level reader has no localizer, so the key comes raw, as GameTutorialWindow also finds.
+        // The level reader has no localizer, so the key comes raw and is looked up here, as in GameTutorialWindow.
         txtMessage.text = LocDB.Get(message);
         txtMessage.gameObject.SetActive(true);
         _messageTimer = seconds;

@@ -214,11 +214,11 @@ class GameWorld : MonoBehaviour
         playerControl = p.GetExistingComponent<PlayerControl>();
         playerControl.transform.setX (_worldParams.playerPositionX);
         playerControl.transform.setZ (_worldParams.startingPlayerZ);
-		var gManager = GameManager.battleProfile;
+		var battleProfile = GameManager.battleProfile;
 		// Expects usedWeapons to hold at least two entries.
 		playerControl.init(new PlayerTurretData[]{
-			GameData.Data.get<PlayerTurretData>(gManager.usedWeapons[0], DataType.PlayerTurret),
-			GameData.Data.get<PlayerTurretData>(gManager.usedWeapons[1], DataType.PlayerTurret),
+			GameData.Data.get<PlayerTurretData>(battleProfile.usedWeapons[0], DataType.PlayerTurret),
+			GameData.Data.get<PlayerTurretData>(battleProfile.usedWeapons[1], DataType.PlayerTurret),
 			});
     }
 
@@ -274,12 +274,12 @@ class GameWorld : MonoBehaviour
 			{
 				// The selected turret is read before init and restored after it.
 				int currTurreId = playerControl.getCurrentTurret();
-				var gManager = GameManager.battleProfile;
+				var battleProfile = GameManager.battleProfile;
 				// The profile is told the level was won whatever isPlayerWon is.
-				gManager.onLevelEnd(true);
+				battleProfile.onLevelEnd(true);
 				playerControl.init(new PlayerTurretData[]{
-					GameData.Data.get<PlayerTurretData>(gManager.usedWeapons[0], DataType.PlayerTurret),
-					GameData.Data.get<PlayerTurretData>(gManager.usedWeapons[1], DataType.PlayerTurret),
+					GameData.Data.get<PlayerTurretData>(battleProfile.usedWeapons[0], DataType.PlayerTurret),
+					GameData.Data.get<PlayerTurretData>(battleProfile.usedWeapons[1], DataType.PlayerTurret),
 					});
 				playerControl.setCurrentTurret(currTurreId);
 				GlobalCtx.S.nextLevel = lvlNext;
@@ -417,15 +417,15 @@ class GameWorld : MonoBehaviour
 	/// </summary>
 	public void cacheBullet(string bulletName, float bulletSpeed, int fireRate, int bulletCount = 1)
 	{
-		int bulletCnt = 0;
+		int cacheCount = 0;
 
 		// Assuming right fireRate
 		if(bulletSpeed > 0)
-	       bulletCnt = (int)((bulletCount > 0 ? bulletCount : 1) * Vector3.Distance(S.activeSize.min.toX0Z(), S.activeSize.max.toX0Z()) / (bulletSpeed * (fireRate > 0 ? (60f / fireRate) : 1)));
+	       cacheCount = (int)((bulletCount > 0 ? bulletCount : 1) * Vector3.Distance(S.activeSize.min.toX0Z(), S.activeSize.max.toX0Z()) / (bulletSpeed * (fireRate > 0 ? (60f / fireRate) : 1)));
 
-        bulletCnt = Mathf.Max(bulletCnt, 1);
+        cacheCount = Mathf.Max(cacheCount, 1);
 
-        cacheBullet(bulletName, bulletCnt);
+        cacheBullet(bulletName, cacheCount);
 	}
 
 	// Pool limit: 60 units
@@ -435,7 +435,7 @@ class GameWorld : MonoBehaviour
         // Counts bullets of every type already under the pool root, inactive ones too. Only the room
         // left under the limit is reserved, and nothing when the pool is already full.
         int numBullets = pool.Root.GetComponentsInChildren<BulletBase>(true).Count();
-        int bulletsLimit = 60;
+        int bulletsLimit = Core.GameConstants.maxBullets;
         if (numBullets + count > bulletsLimit)
         {            
             int reservedBullets = Mathf.Max(bulletsLimit - numBullets, 0);
@@ -538,7 +538,7 @@ class GameWorld : MonoBehaviour
         }
 
         if(autoSound)
-            SoundDB.sound.getSound(prefab.name.ToString()).Play();
+            SoundDB.sound.getSound(prefab.name).Play();
     }
 
     /// <summary>

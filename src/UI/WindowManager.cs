@@ -101,17 +101,17 @@ namespace UI {
 			// units per non-stay-on-top window already open, e.g. two such windows below add 200.
 			if((newWindowStyle&WindowStyle.StayOnTopZ)==0) {
 				// count all windows on stack, except those that are 'stay on top'
-				int wcount=_stack.Count,fixedWindows=wcount;
+				int wcount=_stack.Count,depthOffset=wcount;
 				for(int i=0;i<wcount;++i) {
 					if((_stack[i].window.windowStyle&WindowStyle.StayOnTopZ)!=0)
-						--fixedWindows;
+						--depthOffset;
 				}
 				// adjust Z for newly added window on top of the stack
-				fixedWindows*=100;
+				depthOffset*=100;
 				// The offset is added to the prefab's depths, which holds only for a freshly
 				// created root, since popped windows are destroyed and removed from the cache.
 				foreach(UIPanel panel in wdata.root.GetComponentsInChildren<UIPanel>(true))
-					panel.depth+=fixedWindows;
+					panel.depth+=depthOffset;
 			}
 			// put window on top of the stack and make it visible
 			_stack.Add(wdata);

@@ -62,8 +62,7 @@ namespace UI.windows {
                 var dayView = DaysViews[i];
                 // Each view index reads the same index of everyDay, so that list needs at least as
                 // many entries as there are views.
-                var reward = GetRewardByIndex(i);
-                dayView.Reward = reward;
+                dayView.Reward = GetRewardByIndex(i);
             }
         }
 
