@@ -230,7 +230,7 @@ internal class IntermissionWindow : BaseWindow
         {
             tabs[(int) TabIndex.guns].active = false;
             tabs[(int)TabIndex.guns].blocked = true;
-            ShowBlockedInfo(isGunsTabOrBuildings: true);
+            ShowBlockedInfo(isGunsTab: true);
             return;
         }
 
@@ -250,7 +250,7 @@ internal class IntermissionWindow : BaseWindow
         {
             tabs[(int) TabIndex.buildings].active = false;
             tabs[(int)TabIndex.buildings].blocked = true;
-            ShowBlockedInfo(isGunsTabOrBuildings: false);
+            ShowBlockedInfo(isGunsTab: false);
             return;
         }
 
@@ -258,10 +258,10 @@ internal class IntermissionWindow : BaseWindow
         GameManager.S.checkTutorial("IntermissionWindow.buildings");
     }
 
-    private void ShowBlockedInfo(bool isGunsTabOrBuildings)
+    private void ShowBlockedInfo(bool isGunsTab)
     {
-        // True means the guns tab, false the buildings tab.
-        if (isGunsTabOrBuildings)
+        // False means the buildings tab.
+        if (isGunsTab)
             windowManager.pushWindow(WindowManager.Window.CustomDlg, LocDB.Get("#guns_notavailable_title"), LocDB.Get("#guns_notavailable_text"));
         else
             windowManager.pushWindow(WindowManager.Window.CustomDlg, LocDB.Get("#build_notavailable_title"), LocDB.Get("#build_notavailable_text"));

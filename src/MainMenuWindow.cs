@@ -92,8 +92,7 @@ internal class MainMenuWindow : BaseWindow
 
     public static void openIOSStoreLink(string appId)
     {
-        string text = string.Format("http://itunes.apple.com/app/id{0}", appId);
-        Application.OpenURL(text);
+        Application.OpenURL(string.Format("http://itunes.apple.com/app/id{0}", appId));
     }
 
     /// <summary>
@@ -105,8 +104,7 @@ internal class MainMenuWindow : BaseWindow
         List<GameData.TutorialData> list = new List<GameData.TutorialData>();
         AddTutorsFromLevel(list, 0);
         AddTutorsFromLevel(list, 1);
-        GameData.GlobalTutorialData[] tutorial = GameData.Data.globals.tutorial;
-        foreach (GameData.GlobalTutorialData globalTutorialData in tutorial)
+        foreach (GameData.GlobalTutorialData globalTutorialData in GameData.Data.globals.tutorial)
         {
             list.Add(new GameData.TutorialData
             {
@@ -123,8 +121,7 @@ internal class MainMenuWindow : BaseWindow
     /// </summary>
     private void AddTutorsFromLevel(List<GameData.TutorialData> tutorials, int level)
     {
-        GameData.LevelDesc[] array = GameData.Data.levels;
-        GameData.LevelData levelData = LevelPlayer.loadLevel(array[level]);
+        GameData.LevelData levelData = LevelPlayer.loadLevel(GameData.Data.levels[level]);
         foreach (GameData.IWaveData wave in levelData.waves)
         {
             GameData.TutorialData tutorialData = wave as GameData.TutorialData;

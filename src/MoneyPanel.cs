@@ -42,7 +42,6 @@ public class MoneyPanel:MonoBehaviour {
 	}
 
 	public void onBank() {
-		Profile prof=GameManager.menuProfile;
 		GameManager.S.windowManager.pushWindow(UI.WindowManager.Window.Bank);
 	}
 }

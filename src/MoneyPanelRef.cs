@@ -9,7 +9,7 @@ public class MoneyPanelRef:MonoBehaviour {
 	void Awake() {
 		// Instantiates the money panel and places it at this object's local position under this
 		// object's parent.
-		GameObject mo=(GameObject)Instantiate(moneyPrefab.gameObject);
+		GameObject mo=Instantiate(moneyPrefab.gameObject);
 		_panel=mo.GetExistingComponent<MoneyPanel>();
 		_panel.bankVisible=showBank;
 		transform.parent.addChildResetPRS(mo,transform.localPosition);

@@ -15,19 +15,19 @@ public class ParticleAttractor : MonoBehaviour {
 		// The extra slot keeps the array non-empty when no particles are alive.
 		ParticleSystem.Particle[] particles = new ParticleSystem.Particle[p.particleCount+1];
 		int particleCount = p.GetParticles(particles);
-		Vector3 direction1 = new Vector3(0,0,0);
-		Vector3 direction2 = new Vector3(0,0,0);
+		Vector3 direction = new Vector3(0,0,0);
+		Vector3 offset = new Vector3(0,0,0);
 		for(int i = 0;i<particleCount;i++)
 		{
-			direction2= attractor.transform.position - particles[i].position;
+			offset= attractor.transform.position - particles[i].position;
 			// Only particles right of the target on x keep flying; any at or left of it is killed.
 			if(particles[i].position.x>attractor.transform.position.x)
 			{
-			direction1 = Vector3.Normalize(attractor.transform.position - particles[i].position);
+			direction = Vector3.Normalize(attractor.transform.position - particles[i].position);
 			
 			// Speed is 500 divided by the distance, so it rises as the particle nears the target:
 			// at distance 10 it is 50, at distance 2 it is 250.
-			particles[i].velocity = direction1/direction2.magnitude*500;
+			particles[i].velocity = direction/offset.magnitude*500;
 			}
 			else
 			{

@@ -63,11 +63,11 @@ class PlayerControl : MonoBehaviour
 
 
 
-            GameData.Upgrades.UpgradedData dt = profile.getUpgradedData(info.data);
+            GameData.Upgrades.UpgradedData uData = profile.getUpgradedData(info.data);
             GameObject obj = $"player/{info.data.prefabName}".createInstance();
             parent.gameObject.addChildResetPRS(obj);
             info.view = obj.GetExistingComponent<ChildTurret>();
-            info.weapon = Game.Weapon.createWeapon(info.view, info.data.weapon, dt, true);
+            info.weapon = Game.Weapon.createWeapon(info.view, info.data.weapon, uData, true);
 
             if (info.data.showReload)
             {
@@ -78,9 +78,9 @@ class PlayerControl : MonoBehaviour
 
             // Every turret starts hidden; only setCurrentTurret shows one.
             info.view.gameObject.SetActive(false);
-            if ( !string.IsNullOrEmpty(dt.bullet) )
+            if ( !string.IsNullOrEmpty(uData.bullet) )
             {
-                GameWorld.S.cacheBullet(dt.bullet, info.data.weapon.bulletSpeed, dt.fireRate, dt.count);
+                GameWorld.S.cacheBullet(uData.bullet, info.data.weapon.bulletSpeed, uData.fireRate, uData.count);
             }
         }
 

@@ -37,10 +37,10 @@ internal class ProfileDeleteWindow : BaseWindow
         // args[0] must be an Action<int>, or the cast throws. A click on the window's own object
         // closes it without deleting.
         _onDeleteProfile = (Action<int>)args[0];
-        UIEventListener uIEventListener = base.gameObject.AddComponent<UIEventListener>();
-        uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, (UIEventListener.VoidDelegate)delegate
+        UIEventListener listener = base.gameObject.AddComponent<UIEventListener>();
+        listener.onClick += delegate
         {
             windowManager.popWindow(this, null);
-        });
+        };
     }
 }

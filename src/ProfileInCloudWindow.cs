@@ -21,7 +21,7 @@ internal class ProfileInCloudWindow : BaseWindow
 
     public ButtonPlacement buttnCloudPlaceSave;
 
-    public Vector3[] indexedPositions = new Vector3[3];
+    public Vector3[] indexedPositions = new Vector3[ProfileManager.NUM_PROFILES];
 
     private Action<bool> _onConfirm;
 
@@ -66,12 +66,12 @@ internal class ProfileInCloudWindow : BaseWindow
     {
         _onConfirm = (Action<bool>)args[0];
         _profile = (Profile)args[1];
-        bool flag = (bool)args[2];
+        bool saveMode = (bool)args[2];
         profileIndex = (int)args[3];
         // Caption keys are 1-based: slot 0 reads "#profile1".
         caption.text = LocDB.Get("#profile" + (profileIndex + 1));
-        ((Component)buttnCloudPlaceSave.obj).gameObject.SetActive(flag);
-        ((Component)buttnCloudPlaceLoad.obj).gameObject.SetActive(!flag);
+        buttnCloudPlaceSave.obj.gameObject.SetActive(saveMode);
+        buttnCloudPlaceLoad.obj.gameObject.SetActive(!saveMode);
         if (_profile != null)
         {
             _lbSilver.text = _profile.getSilver().ToString();
@@ -79,17 +79,17 @@ internal class ProfileInCloudWindow : BaseWindow
             // Levels are shown 1-based, so stored level 0 reads "1".
             _lbLevel.text = (_profile.getCurrentLevel() + 1).ToString();
         }
-        else if (flag)
+        else if (saveMode)
         {
             // Save mode with no cloud copy has nothing to overwrite, so it confirms at once
             // without asking.
             CloseWithResult(true);
         }
         // A click on the window's own object counts as cancel.
-        UIEventListener uIEventListener = base.gameObject.AddComponent<UIEventListener>();
-        uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, (UIEventListener.VoidDelegate)delegate
+        UIEventListener listener = base.gameObject.AddComponent<UIEventListener>();
+        listener.onClick += delegate
         {
             CloseWithResult(false);
-        });
+        };
     }
 }

@@ -17,8 +17,7 @@ public static class SS_SceneManagerWrapper
 	
 	public static void LoadLevel(string name)
 	{
-				// The default enum value is Single, so all currently loaded scenes are unloaded.
-				LoadSceneMode mode = new LoadSceneMode();
-		SceneManager.LoadScene(name, mode);
+				// Single unloads all currently loaded scenes.
+		SceneManager.LoadScene(name, LoadSceneMode.Single);
 	}
 }

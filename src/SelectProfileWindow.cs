@@ -26,13 +26,13 @@ internal class SelectProfileWindow : BaseWindow
         GameManager.S.gpgsManager.OnCloudProfileStatusChanged += OnProfileCloudStatusChanged;
         Debug.Log("isGameStarted=" + GameManager.isGameStarted);
         ProfileManager profiles = GameManager.S.profiles;
-        _pProfile = new IProfilePanel[3]
+        _pProfile = new IProfilePanel[ProfileManager.NUM_PROFILES]
         {
-            NGUITools.AddChild(refProfile[0], (!profiles.exists(0)) ? ((Component)newPrefab).gameObject : ((Component)existingPrefab).gameObject).GetComponentI<IProfilePanel>(),
-            NGUITools.AddChild(refProfile[1], (!profiles.exists(1)) ? ((Component)newPrefab).gameObject : ((Component)existingPrefab).gameObject).GetComponentI<IProfilePanel>(),
-            NGUITools.AddChild(refProfile[2], (!profiles.exists(2)) ? ((Component)newPrefab).gameObject : ((Component)existingPrefab).gameObject).GetComponentI<IProfilePanel>()
+            NGUITools.AddChild(refProfile[0], (!profiles.exists(0)) ? newPrefab.gameObject : existingPrefab.gameObject).GetComponentI<IProfilePanel>(),
+            NGUITools.AddChild(refProfile[1], (!profiles.exists(1)) ? newPrefab.gameObject : existingPrefab.gameObject).GetComponentI<IProfilePanel>(),
+            NGUITools.AddChild(refProfile[2], (!profiles.exists(2)) ? newPrefab.gameObject : existingPrefab.gameObject).GetComponentI<IProfilePanel>()
         };
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < ProfileManager.NUM_PROFILES; i++)
         {
             _pProfile[i].init(this, i, refProfileBg[i]);
         }
@@ -44,7 +44,7 @@ internal class SelectProfileWindow : BaseWindow
         // The panel must be the first child of refProfile[num], with num in 0..2. Destroy is
         // deferred, so the old panel stays until the end of the frame.
         UnityEngine.Object.Destroy(refProfile[num].transform.GetChild(0).gameObject);
-        _pProfile[num] = NGUITools.AddChild(refProfile[num], (!profiles.exists(num)) ? ((Component)newPrefab).gameObject : ((Component)existingPrefab).gameObject).GetComponentI<IProfilePanel>();
+        _pProfile[num] = NGUITools.AddChild(refProfile[num], (!profiles.exists(num)) ? newPrefab.gameObject : existingPrefab.gameObject).GetComponentI<IProfilePanel>();
         _pProfile[num].init(this, num, refProfileBg[num]);
     }
 

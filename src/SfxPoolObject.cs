@@ -32,8 +32,7 @@ public class SfxPoolObject : MonoBehaviour, IPoolObject
   {
     get
     {
-      bool h = true;
-      bool p = false;
+      bool playing = false;
 
       int _pE_Count = _pE.Count;
       if (_pE_Count > 0)
@@ -53,7 +52,7 @@ public class SfxPoolObject : MonoBehaviour, IPoolObject
           // An enabled emitter counts as playing before its first particle appears, so a freshly
           // locked effect is not freed before it spawns anything. After that it counts only while
           // particles remain.
-          p |= (!_firstPlay[pe] || pe.particleCount != 0) && pe.enabled == h;
+          playing |= (!_firstPlay[pe] || pe.particleCount != 0) && pe.enabled;
         }
       }
 
@@ -62,7 +61,7 @@ public class SfxPoolObject : MonoBehaviour, IPoolObject
       {
         for (int i = 0; i < _ncCA_Count; i++)
         {
-          p |= _ncCA[i].GetAnimationState() == NcCurveAnimation.STATE_TYPE.STATE_PLAY;
+          playing |= _ncCA[i].GetAnimationState() == NcCurveAnimation.STATE_TYPE.STATE_PLAY;
         }
       }
 
@@ -71,13 +70,13 @@ public class SfxPoolObject : MonoBehaviour, IPoolObject
       {
         for (int i = 0; i < _aPP_Count; i++)
         {
-          p |= _aPP[i].GetAnimationState() == NcCurveAnimation.STATE_TYPE.STATE_PLAY;
+          playing |= _aPP[i].GetAnimationState() == NcCurveAnimation.STATE_TYPE.STATE_PLAY;
         }
       }
 
 
-      IsPlaying = p;
-      return p;
+      IsPlaying = playing;
+      return playing;
     }
   }
 
@@ -119,8 +118,7 @@ public class SfxPoolObject : MonoBehaviour, IPoolObject
     {
       for (int i = 0; i < _ncCA_Count; i++)
       {
-        NcCurveAnimation _ca = _ncCA[i];
-        _ca.ResetAnimation();
+        _ncCA[i].ResetAnimation();
       }
     }
 

@@ -13,13 +13,13 @@ public class SurikenPoolObject : MonoBehaviour, IPoolObject
   {
     get
     {
-      bool h = false;
+      bool playing = false;
       if (_pS != null)
       {
-        h = _pS.isPlaying;
+        playing = _pS.isPlaying;
       }
-      IsPlaying = h;
-      return h;
+      IsPlaying = playing;
+      return playing;
     }
   }
 

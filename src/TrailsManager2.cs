@@ -42,10 +42,10 @@ public class TrailsManager2 : MonoBehaviour
     return ps;
   }
 
-  void SetEmission(ParticleSystem ps, bool flag)
+  void SetEmission(ParticleSystem ps, bool emissionEnabled)
   {
     ParticleSystem.EmissionModule em = ps.emission;
-    em.enabled = flag;
+    em.enabled = emissionEnabled;
   }
 
   void ReturnPS(ParticleSystem ps)

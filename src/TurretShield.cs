@@ -23,8 +23,7 @@ public class TurretShield : MonoBehaviour, IDamageable{
 	
 	public void init(GameData.TurretShieldData data) {
 		_data = data;
-		var gm = GameManager.battleProfile;
-		this.uData = gm.getUpgradedData(_data);
+		this.uData = GameManager.battleProfile.getUpgradedData(_data);
 
 		GameWorld.S.modifiers.onShieldChanged -= _updateValues;
 		GameWorld.S.modifiers.onShieldChanged += _updateValues;

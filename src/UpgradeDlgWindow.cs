@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Core;
 using GameData;
 using GameData.Upgrades;
@@ -84,20 +83,20 @@ internal class UpgradeDlgWindow : BaseWindow
         _currentProfile = GameManager.menuProfile;
         // args[0] must be the UpgradeData to show.
         _upgradeData = (UpgradeData)args[0];
-        UIEventListener uIEventListener = base.gameObject.AddComponent<UIEventListener>();
-        uIEventListener.onClick = (UIEventListener.VoidDelegate)Delegate.Combine(uIEventListener.onClick, (UIEventListener.VoidDelegate)delegate
+        UIEventListener listener = base.gameObject.AddComponent<UIEventListener>();
+        listener.onClick += delegate
         {
             windowManager.popWindow(this, null);
-        });
+        };
         _updateState();
     }
 
     private void _disableButton(UIImageButton button)
     {
-        UISprite component = ((Component)button).GetComponent<UISprite>();
-        component.spriteName = button.disabledSprite;
-        component.color = Color.gray;
-        ((Component)button).GetComponent<Collider>().enabled = false;
+        UISprite sprite = button.GetComponent<UISprite>();
+        sprite.spriteName = button.disabledSprite;
+        sprite.color = Color.gray;
+        button.GetComponent<Collider>().enabled = false;
     }
 
     /// <summary>
@@ -128,22 +127,21 @@ internal class UpgradeDlgWindow : BaseWindow
     /// </summary>
     public static void fillItemData(IUpgradableItem refItem, UpgradedData currentData, UILabel[] labels, UILabel[] values)
     {
-        int num = 0;
-        IEnumerable<UpgradeData> enumerable = GameData.Data.get<UpgradeData>(DataType.Upgrade);
-        foreach (UpgradeData item in enumerable)
+        int row = 0;
+        foreach (UpgradeData item in GameData.Data.get<UpgradeData>(DataType.Upgrade))
         {
             if (!item.openItem && !(item.obj.get<IUpgradableItem>() != refItem))
             {
-                labels[num].text = item.locParamName;
-                values[num].text = item.getValueStr(currentData);
-                num++;
-                if (num >= labels.Length)
+                labels[row].text = item.locParamName;
+                values[row].text = item.getValueStr(currentData);
+                row++;
+                if (row >= labels.Length)
                 {
                     break;
                 }
             }
         }
-        for (int i = num; i < labels.Length; i++)
+        for (int i = row; i < labels.Length; i++)
         {
             labels[i].text = string.Empty;
             values[i].text = string.Empty;
@@ -152,7 +150,7 @@ internal class UpgradeDlgWindow : BaseWindow
 
     private void _updateState()
     {
-        UIImageButton componentInChildren = UpgradeButton.GetComponentInChildren<UIImageButton>();
+        UIImageButton upgradeImageButton = UpgradeButton.GetComponentInChildren<UIImageButton>();
         lblCostName.text = LocDB.Get("#param_cost");
         lblTitle.text = _upgradeData.locName;
         lblDesc.text = _upgradeData.locDesc;
@@ -169,10 +167,10 @@ internal class UpgradeDlgWindow : BaseWindow
             imgIcon.enabled = true;
             imgIcon2.enabled = false;
         }
-        bool flag = _currentProfile.canUpgrade(_upgradeData);
+        bool canUpgrade = _currentProfile.canUpgrade(_upgradeData);
         int upgradeLevel = _currentProfile.getUpgradeLevel(_upgradeData);
         // At max level there is no next value and no cost, and the button is disabled below.
-        bool flag2 = upgradeLevel == _upgradeData.getMaxLevel();
+        bool isMaxLevel = upgradeLevel == _upgradeData.getMaxLevel();
         // The cost and the preview use the next level: level 2 gives 3.
         _nextUpgradeLevel = upgradeLevel + 1;
         GameData.IUpgradableItem upgradableItem = _upgradeData.obj.get<GameData.IUpgradableItem>();
@@ -189,7 +187,7 @@ internal class UpgradeDlgWindow : BaseWindow
             pItem.SetActive(false);
             txtParam.text = _upgradeData.locParamName;
             txtCurrent.text = _upgradeData.getValueStr(upgradedData);
-            if (flag2)
+            if (isMaxLevel)
             {
                 lbNext.gameObject.SetActive(false);
                 txtNext.gameObject.SetActive(false);
@@ -213,7 +211,7 @@ internal class UpgradeDlgWindow : BaseWindow
         {
             lblLevel.enabled = false;
         }
-        if (flag2)
+        if (isMaxLevel)
         {
             lblCostName.enabled = false;
             lblCost.enabled = false;
@@ -233,53 +231,53 @@ internal class UpgradeDlgWindow : BaseWindow
                 _setSilverCost(cost);
             }
         }
-        if (!flag)
+        if (!canUpgrade)
         {
-            ((Component)pPrerequisites).gameObject.SetActive(true);
+            pPrerequisites.gameObject.SetActive(true);
             if (_upgradeData.needOpenAll != null)
             {
                 // Only prerequisites not yet met are drawn. Each icon gets an equal column of the
                 // clip width, centred. Example: width 600 and 3 icons give a column of 200 and
                 // centres -200, 0, 200. With none unmet the loop never runs, so the division by
                 // zero is never used.
-                OpenPrerequsite[] array = Array.FindAll(_upgradeData.needOpenAll, (OpenPrerequsite x) => _currentProfile.getUpgradeLevel(x.name.get<UpgradeData>()) < x.level);
-                int num = array.Length;
+                OpenPrerequsite[] unmet = Array.FindAll(_upgradeData.needOpenAll, (OpenPrerequsite x) => _currentProfile.getUpgradeLevel(x.name.get<UpgradeData>()) < x.level);
+                int unmetCount = unmet.Length;
                 float finalClipWitdh = pPrerequisites.finalClipRegion.w;
-                float num2 = pPrerequisites.finalClipRegion.z / (float)num;
-                float num3 = (0f - pPrerequisites.finalClipRegion.z) / 2f + num2 / 2f;
-                for (int i = 0; i < num; i++)
+                float columnWidth = pPrerequisites.finalClipRegion.z / unmetCount;
+                float firstColumnX = (0f - pPrerequisites.finalClipRegion.z) / 2f + columnWidth / 2f;
+                for (int i = 0; i < unmetCount; i++)
                 {
-                    OpenPrerequsite openPrerequsite = array[i];
+                    OpenPrerequsite openPrerequsite = unmet[i];
                     UpgradeData upgradeData = openPrerequsite.name.get<UpgradeData>();
-                    UITexture uITexture = NGUITools.AddWidget<UITexture>(((Component)pPrerequisites).gameObject);
-                    ((UnityEngine.Object)uITexture).name = "imgPr" + (i + 1).ToString();
-                    uITexture.changeTexture(upgradeData.icon);
-                    ((Component)uITexture).transform.localPosition = new Vector3(num3 + (float)i * num2, 0f, 0f);
-                    uITexture.setWidgetRes((int)num2, (int)finalClipWitdh);
+                    UITexture prerequisiteIcon = NGUITools.AddWidget<UITexture>(pPrerequisites.gameObject);
+                    prerequisiteIcon.name = "imgPr" + (i + 1).ToString();
+                    prerequisiteIcon.changeTexture(upgradeData.icon);
+                    prerequisiteIcon.transform.localPosition = new Vector3(firstColumnX + i * columnWidth, 0f, 0f);
+                    prerequisiteIcon.setWidgetRes((int)columnWidth, (int)finalClipWitdh);
                     // A level badge appears only when the required level is above 1, pinned to the
                     // icon's top-left corner.
                     if (openPrerequsite.level > 1)
                     {
-                        UILabel uILabel = NGUITools.AddWidget<UILabel>(((Component)pPrerequisites).gameObject);
-                        ((UnityEngine.Object)uILabel).name = "lblLevel" + (i + 1).ToString();
-                        uILabel.color = Color.red;
-                        uILabel.pivot = UIWidget.Pivot.TopLeft;
-                        ((Component)uILabel).transform.localPosition = new Vector3(((Component)uITexture).transform.localPosition.x - (float)uITexture.width / 2f, ((Component)uITexture).transform.localPosition.y + (float)uITexture.height / 2f, 0f);
-                        uILabel.bitmapFont = pPrFont;
-                        uILabel.fontSize = pPrFontSize;
-                        uILabel.text = openPrerequsite.level.ToString();
+                        UILabel levelLabel = NGUITools.AddWidget<UILabel>(pPrerequisites.gameObject);
+                        levelLabel.name = "lblLevel" + (i + 1).ToString();
+                        levelLabel.color = Color.red;
+                        levelLabel.pivot = UIWidget.Pivot.TopLeft;
+                        levelLabel.transform.localPosition = new Vector3(prerequisiteIcon.transform.localPosition.x - prerequisiteIcon.width / 2f, prerequisiteIcon.transform.localPosition.y + prerequisiteIcon.height / 2f, 0f);
+                        levelLabel.bitmapFont = pPrFont;
+                        levelLabel.fontSize = pPrFontSize;
+                        levelLabel.text = openPrerequsite.level.ToString();
                     }
                 }
             }
         }
         else
         {
-            ((Component)pPrerequisites).gameObject.SetActive(false);
+            pPrerequisites.gameObject.SetActive(false);
         }
         // The button is disabled at max level or while prerequisites are unmet.
-        if (flag2 || !flag)
+        if (isMaxLevel || !canUpgrade)
         {
-            _disableButton(componentInChildren);
+            _disableButton(upgradeImageButton);
         }
     }
 
